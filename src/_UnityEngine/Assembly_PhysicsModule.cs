@@ -1,0 +1,79 @@
+using sytaza;
+using System;
+using System.Reflection;
+
+namespace _UnityEngine
+{
+    public static class Assembly_PhysicsModule
+    {
+        public static sytaza.sytaza.Loaded_Module Self = null;
+        private static MethodInfo _Raycast = null;
+
+        public static bool Loaded
+        {
+            get
+            {
+                return Self != null;
+            }
+        }
+
+        /// <summary>
+        /// Caches the Raycast overload taking origin, direction, hit output, distance and layer
+        /// mask.
+        /// </summary>
+        public static void SetUp(sytaza.sytaza.Loaded_Module self)
+        {
+            Self = self;
+            _Raycast = Self["Physics"]["Raycast", new Type[] { typeof(UnityEngine.Vector3), typeof(UnityEngine.Vector3), typeof(object), typeof(float), typeof(int) }];
+        }
+
+        /// <summary>
+        /// arg3 is always null on return, since the out value is read from a local, not from the
+        /// invoked argument array.
+        /// </summary>
+        public static bool Raycast(UnityEngine.Vector3 arg1, UnityEngine.Vector3 arg2, out object arg3, float arg4, int arg5)
+        {
+            arg3 = null;
+            if (_Raycast != null)
+                return (bool)_Raycast.Invoke(null, new object[] { arg1, arg2, arg3, arg4, arg5 });
+            return false;
+        }
+
+        /// <summary>
+        /// Holds a raw hit object; its accessors always return null.
+        /// </summary>
+        public class _RaycastHit
+        {
+            public object ThisObj;
+
+            public _RaycastHit(object thisObj)
+            {
+                ThisObj = thisObj;
+            }
+
+            public UnityEngine.Object collider
+            {
+                get
+                {
+                    return null;
+                }
+            }
+
+            public UnityEngine.Transform transform
+            {
+                get
+                {
+                    return null;
+                }
+            }
+
+            public UnityEngine.Object rigidbody
+            {
+                get
+                {
+                    return null;
+                }
+            }
+        }
+    }
+}
