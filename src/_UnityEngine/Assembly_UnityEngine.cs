@@ -1,5 +1,5 @@
 using sytaza;
-using sytaza.Generic;
+using static sytaza.Generic;
 using System;
 using System.IO;
 using System.Reflection;

@@ -1,6 +1,6 @@
 using _UnityEngine;
 using System;
-using YanSim;
+using static sytaza.YanSim;
 using UnityEngine.UI;
 using UnityEngine;
 using System.Reflection;

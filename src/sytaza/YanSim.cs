@@ -35,12 +35,12 @@ namespace sytaza
                 // The pref is written before SetAtmosphere runs, so the manager's method is called
                 // with the new value already stored.
                 PlayerPrefs.SetFloat("SchoolAtmosphere", value);
-                RunMethod("StudentManagerScript", "SetAtmosphere", null);
+                sytaza.RunMethod("StudentManagerScript", "SetAtmosphere", null);
             }
         }
         public static void SetStudentLimit(int newLimit)
         {
-            UnityEngine.Object[] Students = (UnityEngine.Object[])GetValue("StudentManagerScript", "Students");
+            UnityEngine.Object[] Students = (UnityEngine.Object[])sytaza.GetValue("StudentManagerScript", "Students");
             Array.Resize<UnityEngine.Object>(ref Students, newLimit);
         }
         #endregion
@@ -49,21 +49,21 @@ namespace sytaza
         {
             // The lambda receives the YandereScript component and sets theName on it; because this
             // is an extension on string, a call reads as "Reputation".Yan_SetValue(v).
-            Run("YandereScript", (Component obj) =>
+            sytaza.Run("YandereScript", (Component obj) =>
             {
-                EditFieldAndProperty(obj, theName, value);
+                sytaza.EditFieldAndProperty(obj, theName, value);
             });
         }
         public static object Yan_GetValue(this string theName)
         {
-            return Get("YandereScript", (Component obj) =>
+            return sytaza.Get("YandereScript", (Component obj) =>
             {
                 // A property with the name is tried before a field, so the property wins when both
                 // exist; when neither exists the result is null, which the typed getters in Yan
                 // then cast.
                 return
-                    GetProperty(obj, theName) is PropertyInfo a ? a.GetValue(obj, null) :
-                    GetField(obj, theName)    is FieldInfo a2 ? a2.GetValue(obj) : null;
+                    sytaza.GetProperty(obj, theName) is PropertyInfo a ? a.GetValue(obj, null) :
+                    sytaza.GetField(obj, theName)    is FieldInfo a2 ? a2.GetValue(obj) : null;
             });
         }
         /// <summary>
@@ -89,8 +89,8 @@ namespace sytaza
             /// A new wrapper is built on each read, around whatever CharacterAnimation holds at
             /// that moment.
             /// </summary>
-            public static _UnityEngine.Assembly_AnimationModule._Animation animation { get => new _UnityEngine.Assembly_AnimationModule._Animation(GetValue("YandereScript", "CharacterAnimation")); }
-            public static SkinnedMeshRenderer renderer { get => (SkinnedMeshRenderer)GetValue("YandereScript", "MyRenderer"); set => Yan_SetValue("MyRenderer", value); }
+            public static _UnityEngine.Assembly_AnimationModule._Animation animation { get => new _UnityEngine.Assembly_AnimationModule._Animation(sytaza.GetValue("YandereScript", "CharacterAnimation")); }
+            public static SkinnedMeshRenderer renderer { get => (SkinnedMeshRenderer)sytaza.GetValue("YandereScript", "MyRenderer"); set => Yan_SetValue("MyRenderer", value); }
             public static float Reputation { get { return (float)Yan_GetValue("Reputation"); } set { Yan_SetValue("Reputation", value); } }
             public static float Sanity { get { return (float)Yan_GetValue("Sanity"); } set { Yan_SetValue("Sanity", value); } }
             public static Mesh NoTorsoMesh { get { return (Mesh)Yan_GetValue("NoTorsoMesh"); } set { Yan_SetValue("NoTorsoMesh", value); } }
@@ -140,12 +140,12 @@ namespace sytaza
                 var i = !int.TryParse(index, out int _i) ? r.sharedMesh.GetBlendShapeIndex(index) : Convert.ToInt32(index);
                 renderer.SetBlendShapeWeight(i, value);
             }
-            public static void UpdateHair() { RunMethod("YandereScript", "UpdateHair", null); }
+            public static void UpdateHair() { sytaza.RunMethod("YandereScript", "UpdateHair", null); }
             /// <summary>
             /// Unlike UpdateHair, SetUniform is reached with the instance and non-public binding
             /// flags passed explicitly.
             /// </summary>
-            public static void SetUniform() { RunMethod("YandereScript", "SetUniform", null, BindingFlags.Instance | BindingFlags.NonPublic); }
+            public static void SetUniform() { sytaza.RunMethod("YandereScript", "SetUniform", null, BindingFlags.Instance | BindingFlags.NonPublic); }
             public static bool Visible
             {
                 // Only the body renderer is consulted; the hair, eyes and other parts the setter
@@ -162,7 +162,7 @@ namespace sytaza
                     RightEye.gameObject.SetActive(flag);
                     Get<Camera>("HeartCamera").enabled = flag;
                     Get<GameObject>("Barcode").GetComponent<Renderer>().enabled = flag;
-                    ((SkinnedMeshRenderer)GetFieldValue(Get<MonoBehaviour>("PantyAttacher"), "newRenderer")).enabled = flag;
+                    ((SkinnedMeshRenderer)sytaza.GetFieldValue(Get<MonoBehaviour>("PantyAttacher"), "newRenderer")).enabled = flag;
                 }
             }
         }
@@ -186,102 +186,102 @@ namespace sytaza
             public Transform transform => StudentScript.transform;
             public string Name
             {
-                get { return (string)GetFieldOrPropertyValue(StudentScript, "Name"); }
-                set { EditFieldAndProperty(StudentScript, "Name", value); }
+                get { return (string)sytaza.GetFieldOrPropertyValue(StudentScript, "Name"); }
+                set { sytaza.EditFieldAndProperty(StudentScript, "Name", value); }
             }
             public SkinnedMeshRenderer renderer
             {
-                get { return (SkinnedMeshRenderer)GetFieldOrPropertyValue(StudentScript, "MyRenderer"); }
-                set { EditFieldAndProperty(StudentScript, "MyRenderer", value); }
+                get { return (SkinnedMeshRenderer)sytaza.GetFieldOrPropertyValue(StudentScript, "MyRenderer"); }
+                set { sytaza.EditFieldAndProperty(StudentScript, "MyRenderer", value); }
             }
             public bool Male
             {
-                get { return (bool)GetFieldOrPropertyValue(StudentScript, "Male"); }
-                set { EditFieldAndProperty(StudentScript, "Male", value); }
+                get { return (bool)sytaza.GetFieldOrPropertyValue(StudentScript, "Male"); }
+                set { sytaza.EditFieldAndProperty(StudentScript, "Male", value); }
             }
             public bool Teacher
             {
-                get { return (bool)GetFieldOrPropertyValue(StudentScript, "Teacher"); }
-                set { EditFieldAndProperty(StudentScript, "Teacher", value); }
+                get { return (bool)sytaza.GetFieldOrPropertyValue(StudentScript, "Teacher"); }
+                set { sytaza.EditFieldAndProperty(StudentScript, "Teacher", value); }
             }
             public Texture CasualTexture
             {
-                get { return (Texture)GetFieldOrPropertyValue(StudentScript, "CasualTexture"); }
-                set { EditFieldAndProperty(StudentScript, "CasualTexture", value); }
+                get { return (Texture)sytaza.GetFieldOrPropertyValue(StudentScript, "CasualTexture"); }
+                set { sytaza.EditFieldAndProperty(StudentScript, "CasualTexture", value); }
             }
             public Texture SocksTexture
             {
-                get { return (Texture)GetFieldOrPropertyValue(StudentScript, "SocksTexture"); }
-                set { EditFieldAndProperty(StudentScript, "SocksTexture", value); }
+                get { return (Texture)sytaza.GetFieldOrPropertyValue(StudentScript, "SocksTexture"); }
+                set { sytaza.EditFieldAndProperty(StudentScript, "SocksTexture", value); }
             }
             public Texture UniformTexture
             {
-                get { return (Texture)GetFieldOrPropertyValue(StudentScript, "UniformTexture"); }
-                set { EditFieldAndProperty(StudentScript, "UniformTexture", value); }
+                get { return (Texture)sytaza.GetFieldOrPropertyValue(StudentScript, "UniformTexture"); }
+                set { sytaza.EditFieldAndProperty(StudentScript, "UniformTexture", value); }
             }
             public bool Indoors
             {
-                get { return (bool)GetFieldOrPropertyValue(StudentScript, "Indoors"); }
-                set { EditFieldAndProperty(StudentScript, "Indoors", value); }
+                get { return (bool)sytaza.GetFieldOrPropertyValue(StudentScript, "Indoors"); }
+                set { sytaza.EditFieldAndProperty(StudentScript, "Indoors", value); }
             }
             public Transform CurrentDestination
             {
-                get { return (Transform)GetFieldOrPropertyValue(StudentScript, "CurrentDestination"); }
-                set { EditFieldAndProperty(StudentScript, "CurrentDestination", value); }
+                get { return (Transform)sytaza.GetFieldOrPropertyValue(StudentScript, "CurrentDestination"); }
+                set { sytaza.EditFieldAndProperty(StudentScript, "CurrentDestination", value); }
             }
             public Vector3 Pathfinding_destination
             {
                 // Each Pathfinding_* property fetches the Pathfinding component from the student's
                 // field on every access and then reads or writes the named member on it, so it
                 // follows that field if the field is reassigned.
-                get { return (Vector3)GetFieldOrPropertyValue((MonoBehaviour)GetFieldValue(StudentScript, "Pathfinding"), "destination"); }
-                set { EditFieldAndProperty((MonoBehaviour)GetFieldValue(StudentScript, "Pathfinding"), "destination", value); }
+                get { return (Vector3)sytaza.GetFieldOrPropertyValue((MonoBehaviour)sytaza.GetFieldValue(StudentScript, "Pathfinding"), "destination"); }
+                set { sytaza.EditFieldAndProperty((MonoBehaviour)sytaza.GetFieldValue(StudentScript, "Pathfinding"), "destination", value); }
             }
             public Transform Pathfinding_target
             {
-                get { return (Transform)GetFieldOrPropertyValue((MonoBehaviour)GetFieldValue(StudentScript, "Pathfinding"), "target"); }
-                set { EditFieldAndProperty((MonoBehaviour)GetFieldValue(StudentScript, "Pathfinding"), "target", value); }
+                get { return (Transform)sytaza.GetFieldOrPropertyValue((MonoBehaviour)sytaza.GetFieldValue(StudentScript, "Pathfinding"), "target"); }
+                set { sytaza.EditFieldAndProperty((MonoBehaviour)sytaza.GetFieldValue(StudentScript, "Pathfinding"), "target", value); }
             }
             public float Pathfinding_speed
             {
-                get { return (float)GetFieldOrPropertyValue((MonoBehaviour)GetFieldValue(StudentScript, "Pathfinding"), "speed"); }
-                set { EditFieldAndProperty((MonoBehaviour)GetFieldValue(StudentScript, "Pathfinding"), "speed", value); }
+                get { return (float)sytaza.GetFieldOrPropertyValue((MonoBehaviour)sytaza.GetFieldValue(StudentScript, "Pathfinding"), "speed"); }
+                set { sytaza.EditFieldAndProperty((MonoBehaviour)sytaza.GetFieldValue(StudentScript, "Pathfinding"), "speed", value); }
             }
             public float Pathfinding_maxSpeed
             {
-                get { return (float)GetFieldOrPropertyValue((MonoBehaviour)GetFieldValue(StudentScript, "Pathfinding"), "maxSpeed"); }
-                set { EditFieldAndProperty((MonoBehaviour)GetFieldValue(StudentScript, "Pathfinding"), "maxSpeed", value); }
+                get { return (float)sytaza.GetFieldOrPropertyValue((MonoBehaviour)sytaza.GetFieldValue(StudentScript, "Pathfinding"), "maxSpeed"); }
+                set { sytaza.EditFieldAndProperty((MonoBehaviour)sytaza.GetFieldValue(StudentScript, "Pathfinding"), "maxSpeed", value); }
             }
             public Transform Head
             {
-                get { return (Transform)GetFieldOrPropertyValue(StudentScript, "Head"); }
-                set { EditFieldAndProperty(StudentScript, "Head", value); }
+                get { return (Transform)sytaza.GetFieldOrPropertyValue(StudentScript, "Head"); }
+                set { sytaza.EditFieldAndProperty(StudentScript, "Head", value); }
             }
-            public _UnityEngine.Assembly_AnimationModule._Animation animation { get => new _UnityEngine.Assembly_AnimationModule._Animation(GetFieldOrPropertyValue(StudentScript, "CharacterAnimation")); }
+            public _UnityEngine.Assembly_AnimationModule._Animation animation { get => new _UnityEngine.Assembly_AnimationModule._Animation(sytaza.GetFieldOrPropertyValue(StudentScript, "CharacterAnimation")); }
             public string IdleAnim
             {
-                get { return (string)GetFieldOrPropertyValue(StudentScript, "IdleAnim"); }
-                set { EditFieldAndProperty(StudentScript, "IdleAnim", value); }
+                get { return (string)sytaza.GetFieldOrPropertyValue(StudentScript, "IdleAnim"); }
+                set { sytaza.EditFieldAndProperty(StudentScript, "IdleAnim", value); }
             }
             public string WalkAnim
             {
-                get { return (string)GetFieldOrPropertyValue(StudentScript, "WalkAnim"); }
-                set { EditFieldAndProperty(StudentScript, "WalkAnim", value); }
+                get { return (string)sytaza.GetFieldOrPropertyValue(StudentScript, "WalkAnim"); }
+                set { sytaza.EditFieldAndProperty(StudentScript, "WalkAnim", value); }
             }
             public string RunAnim
             {
-                get { return (string)GetFieldOrPropertyValue(StudentScript, "RunAnim"); }
-                set { EditFieldAndProperty(StudentScript, "RunAnim", value); }
+                get { return (string)sytaza.GetFieldOrPropertyValue(StudentScript, "RunAnim"); }
+                set { sytaza.EditFieldAndProperty(StudentScript, "RunAnim", value); }
             }
             public Transform[] Destinations
             {
-                get { return (Transform[])GetFieldOrPropertyValue(StudentScript, "Destinations"); }
-                set { EditFieldAndProperty(StudentScript, "Destinations", value); }
+                get { return (Transform[])sytaza.GetFieldOrPropertyValue(StudentScript, "Destinations"); }
+                set { sytaza.EditFieldAndProperty(StudentScript, "Destinations", value); }
             }
             public int Phase
             {
-                get { return (int)GetFieldOrPropertyValue(StudentScript, "Phase"); }
-                set { EditFieldAndProperty(StudentScript, "Phase", value); }
+                get { return (int)sytaza.GetFieldOrPropertyValue(StudentScript, "Phase"); }
+                set { sytaza.EditFieldAndProperty(StudentScript, "Phase", value); }
             }
             /// <summary>
             /// Picks a hair array from the Cosmetic component. Male is checked first, so a male
@@ -292,13 +292,13 @@ namespace sytaza
             {
                 get
                 {
-                    var Cosmetic = (MonoBehaviour)GetFieldValue(StudentScript, "Cosmetic");
-                    if ((bool)GetFieldValue(StudentScript, "Male"))
-                        return (GameObject[])GetFieldValue(Cosmetic, "MaleHair");
+                    var Cosmetic = (MonoBehaviour)sytaza.GetFieldValue(StudentScript, "Cosmetic");
+                    if ((bool)sytaza.GetFieldValue(StudentScript, "Male"))
+                        return (GameObject[])sytaza.GetFieldValue(Cosmetic, "MaleHair");
                     else
-                        return (bool)GetFieldValue(StudentScript, "Teacher") ?
-                            (GameObject[])GetFieldValue(Cosmetic, "TeacherHair") :
-                            (GameObject[])GetFieldValue(Cosmetic, "FemaleHair");
+                        return (bool)sytaza.GetFieldValue(StudentScript, "Teacher") ?
+                            (GameObject[])sytaza.GetFieldValue(Cosmetic, "TeacherHair") :
+                            (GameObject[])sytaza.GetFieldValue(Cosmetic, "FemaleHair");
                 }
             }
             /// <summary>
@@ -308,13 +308,13 @@ namespace sytaza
             {
                 get
                 {
-                    var Cosmetic = (MonoBehaviour)GetFieldValue(StudentScript, "Cosmetic");
-                    if ((bool)GetFieldValue(StudentScript, "Male"))
-                        return (GameObject[])GetFieldValue(Cosmetic, "MaleAccessories");
+                    var Cosmetic = (MonoBehaviour)sytaza.GetFieldValue(StudentScript, "Cosmetic");
+                    if ((bool)sytaza.GetFieldValue(StudentScript, "Male"))
+                        return (GameObject[])sytaza.GetFieldValue(Cosmetic, "MaleAccessories");
                     else
-                        return (bool)GetFieldValue(StudentScript, "Teacher") ?
-                            (GameObject[])GetFieldValue(Cosmetic, "TeacherAccessories") :
-                            (GameObject[])GetFieldValue(Cosmetic, "FemaleAccessories");
+                        return (bool)sytaza.GetFieldValue(StudentScript, "Teacher") ?
+                            (GameObject[])sytaza.GetFieldValue(Cosmetic, "TeacherAccessories") :
+                            (GameObject[])sytaza.GetFieldValue(Cosmetic, "FemaleAccessories");
                 }
             }
             /// <summary>
@@ -333,10 +333,10 @@ namespace sytaza
                 set
                 {
                     _EditMode = value;
-                    EditFieldAndProperty(StudentScript, "Stop", _EditMode);
-                    EditFieldAndProperty(StudentScript, "ClubActivity", _EditMode);
-                    EditFieldAndProperty((MonoBehaviour)GetFieldValue(StudentScript, "Pathfinding"), "canMove", !_EditMode);
-                    EditFieldAndProperty((MonoBehaviour)GetFieldValue(StudentScript, "Pathfinding"), "canSearch", !_EditMode);
+                    sytaza.EditFieldAndProperty(StudentScript, "Stop", _EditMode);
+                    sytaza.EditFieldAndProperty(StudentScript, "ClubActivity", _EditMode);
+                    sytaza.EditFieldAndProperty((MonoBehaviour)sytaza.GetFieldValue(StudentScript, "Pathfinding"), "canMove", !_EditMode);
+                    sytaza.EditFieldAndProperty((MonoBehaviour)sytaza.GetFieldValue(StudentScript, "Pathfinding"), "canSearch", !_EditMode);
                 }
             }
             /// <summary>
@@ -350,9 +350,9 @@ namespace sytaza
                 set
                 {
                     _EditMode = value;
-                    EditFieldAndProperty(StudentScript, "Stop", _EditMode);
+                    sytaza.EditFieldAndProperty(StudentScript, "Stop", _EditMode);
                     StudentScript.enabled = !_EditMode;
-                    ((MonoBehaviour)GetFieldValue(StudentScript, "Pathfinding")).enabled = !_EditMode;
+                    ((MonoBehaviour)sytaza.GetFieldValue(StudentScript, "Pathfinding")).enabled = !_EditMode;
                 }
             }
             public void Kill()
@@ -388,9 +388,9 @@ namespace sytaza
             public void SetTheUniform()
             {
                 if (Male)
-                    GetMethod(StudentScript, "SetMaleUniform").Invoke(StudentScript, null);
+                    sytaza.GetMethod(StudentScript, "SetMaleUniform").Invoke(StudentScript, null);
                 else
-                    GetMethod(StudentScript, "SetFemaleUniform").Invoke(StudentScript, null);
+                    sytaza.GetMethod(StudentScript, "SetFemaleUniform").Invoke(StudentScript, null);
             }
 
             /// <summary>
@@ -399,7 +399,7 @@ namespace sytaza
             /// </summary>
             public static Yan_Student[] GetAll()
             {
-                var al = AllOf("StudentScript");
+                var al = sytaza.AllOf("StudentScript");
                 Yan_Student[] arr = new Yan_Student[al.Length];
                 for (var i = 0; i < al.Length; i++) arr[i]=new Yan_Student((MonoBehaviour)(al[i]));
                 return arr;
@@ -430,7 +430,7 @@ namespace sytaza
             /// The getter uses GetFieldValue, but the setter reflects the field directly and
             /// assigns the array reference, so the game then holds the caller's array.
             /// </summary>
-            public bool[] HideButton { get => (bool[])GetFieldValue(TheScript, "HideButton"); set => GetField(TheScript, "HideButton").SetValue(TheScript, value); }
+            public bool[] HideButton { get => (bool[])sytaza.GetFieldValue(TheScript, "HideButton"); set => sytaza.GetField(TheScript, "HideButton").SetValue(TheScript, value); }
         }
         #endregion
         #region Yan_School_RooftopScript
@@ -440,8 +440,8 @@ namespace sytaza
         /// </summary>
         public static class Yan_RooftopScript
         {
-            public static GameObject Fence { get => (GameObject)GetValue("RooftopScript", "Fence"); }
-            public static GameObject Railing { get => (GameObject)GetValue("RooftopScript", "Railing"); }
+            public static GameObject Fence { get => (GameObject)sytaza.GetValue("RooftopScript", "Fence"); }
+            public static GameObject Railing { get => (GameObject)sytaza.GetValue("RooftopScript", "Railing"); }
         }
         #endregion
         #endregion

@@ -5,7 +5,7 @@ using System;
 using UnityEngine.UI;
 using System.Linq;
 using System.Reflection;
-using YanSim;
+using static sytaza.YanSim;
 
 namespace sytaza
 {

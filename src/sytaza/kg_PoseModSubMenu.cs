@@ -1,6 +1,6 @@
 using _UnityEngine;
 using sytaza;
-using sytaza.Generic;
+using static sytaza.Generic;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using System.Timers;
