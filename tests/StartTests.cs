@@ -1,0 +1,29 @@
+using System.IO;
+using System.Linq;
+using sytaza;
+using UnityEngine;
+using Xunit;
+
+public class StartTests
+{
+    [Fact]
+    public void TheModAttachesItselfMakesItsFoldersAndReadsTheLevels()
+    {
+        Game.Start();
+        Assert.Single(Object.FindObjectsOfType<kg_PoseMod2>());
+        foreach (string dir in new[] { "PoseMod/Cutscenes/ModScript", "PoseMod/Bundles", "PoseMod/Sounds", "PoseMod/Poses", "Photographs" })
+            Assert.True(Directory.Exists(Application.streamingAssetsPath + "/" + dir), dir);
+        // The bundle path in globalgamemanagers is no level.
+        Assert.Equal(new[] { "WelcomeScene", "TitleScene", "HomeScene", "StreetScene", "SchoolScene", "LoadingScene", "CreditsScene" }, sytaza.sytaza.SceneNames);
+    }
+
+    [Fact]
+    public void ABadPluginIsLoggedWhileTheCorePluginLoads()
+    {
+        Game.Start();
+        Assert.Contains("pm_notanassembly.dll", File.ReadAllText(Path.Combine(Game.Folder, "Failed loading.txt")));
+        Assert.Equal("kg_PoseMod", kg_PoseMod2.ThisGameType.Assembly.GetName().Name);
+        Assert.Contains(kg_PoseMod2.PoseModCommands, t => t.Name == "PoseModCommands");
+        Assert.Contains(kg_PoseMod2.PoseModConditions, t => t.Name == "PoseModConditions");
+    }
+}
