@@ -99,7 +99,7 @@ namespace sytaza
             {
                 try
                 {
-                Assembly ass = System.Reflection.Assembly.LoadFile(fileName);
+                Assembly ass = System.Reflection.Assembly.LoadFile(Path.GetFullPath(fileName));
                 if (ass != null)
                 {
                     Module[] mods = ass.GetLoadedModules();
