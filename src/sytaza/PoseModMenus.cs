@@ -70,9 +70,8 @@ namespace sytaza
             {
                 kg_PoseMod2.PoseModMenu.ListIndex -= 1;
                 // Wraps to the last start index that still fills seven rows: with 20 entries that
-                // is 13, so rows show entries 13..19. Lists shorter than seven give a negative
-                // start here, so the list is expected to hold at least seven entries.
-                if (kg_PoseMod2.PoseModMenu.ListIndex < 0) kg_PoseMod2.PoseModMenu.ListIndex = kg_PoseMod2.PoseModMenu.ListStuff.Length - 7;
+                // is 13, so rows show entries 13..19. Lists shorter than seven wrap to 0.
+                if (kg_PoseMod2.PoseModMenu.ListIndex < 0) kg_PoseMod2.PoseModMenu.ListIndex = Math.Max(kg_PoseMod2.PoseModMenu.ListStuff.Length - 7, 0);
                 kg_PoseMod2.PoseModMenu.ListRefresh();
             }
             public override void Func9()
@@ -479,8 +478,7 @@ namespace sytaza
             }
 
             /// <summary>
-            /// EditRenderer must be set before the menu opens. The menu callbacks for Yan's hair
-            /// and eyes never set it, so the labels show whatever renderer was stored last.
+            /// EditRenderer must be set before the menu opens.
             /// </summary>
             public static void RefreshMenu()
             {
@@ -827,6 +825,7 @@ namespace sytaza
                 Component Clock = sytaza.AllOf("ClockScript")[0];
                 if (Clock != null)
                 {
+                    sytaza.EditFieldAndProperty(Clock, "PresentTime", (float)sytaza.GetFieldOrPropertyValue(Clock, "PresentTime") - 1);
                 }
                 Refreshmenu();
             }
@@ -835,6 +834,7 @@ namespace sytaza
                 Component Clock = sytaza.AllOf("ClockScript")[0];
                 if (Clock != null)
                 {
+                    sytaza.EditFieldAndProperty(Clock, "PresentTime", (float)sytaza.GetFieldOrPropertyValue(Clock, "PresentTime") + 1);
                 }
                 Refreshmenu();
             }
@@ -935,6 +935,7 @@ namespace sytaza
                 // OrgVal is set to white before the menu opens, so Reset and Clear both paint
                 // these renderers white rather than their earlier colour.
                 menu_Color.OrgVal = Color.white;
+                menu_Color.EditRenderer = Array.Find(Yan.Head.GetComponentsInChildren<Renderer>(), r => r.gameObject.activeInHierarchy && !r.name.Contains("Iris"));
                 menu_Color.OpenColorMenu((incVal) =>
                 {
                     Transform face = Yan.Head;
@@ -976,6 +977,7 @@ namespace sytaza
             public override void Func2()
             {
                 menu_Color.OrgVal = Color.white;
+                menu_Color.EditRenderer = Array.Find(Yan.Head.GetComponentsInChildren<Renderer>(), r => r.gameObject.activeInHierarchy && r.name.Contains("Iris"));
                 menu_Color.OpenColorMenu((incVal) =>
                 {
                     Transform face = Yan.Head;
@@ -1233,12 +1235,22 @@ namespace sytaza
                 {
                     Animation foundAnim = kg_PoseMod2.EditObjectRef.GetComponentInChildren<Animation>();
                     Animator foundAnimator = kg_PoseMod2.EditObjectRef.GetComponentInChildren<Animator>();
+                    List<string> Options = new List<string>();
                     if (foundAnim != null)
                     {
+                        foreach (AnimationState state in foundAnim) Options.Add(state.name);
                     }
+                    // Entries past the Animation's clips come from the Animator.
+                    int animCount = Options.Count;
                     if (foundAnimator != null)
                     {
+                        foreach (AnimationClip clip in foundAnimator.runtimeAnimatorController.animationClips) Options.Add(clip.name);
                     }
+                    kg_PoseMod2.ShowList(Options.ToArray(), (index, text) =>
+                    {
+                        if (index < animCount) foundAnim.Play(text);
+                        else foundAnimator.Play(text);
+                    });
                 }
             }
         }

@@ -379,6 +379,26 @@ namespace sytaza
             return default(T);
         }
 
+        /// <summary>
+        /// The image a setting names, or null when it names none that exists.
+        /// </summary>
+        public static Sprite ReadSprite(string settingName)
+        {
+            string ptrImg = ReadSetting<string>(settingName);
+            if (ptrImg != null && ptrImg.IsValid())
+            {
+                // The setting path is relative to StreamingAssets. The default is
+                // "PoseMod/Pointer.png".
+                ptrImg = Application.streamingAssetsPath + "/" + ptrImg;
+                if (File.Exists(ptrImg))
+                {
+                    Texture2D newTxt = new Texture2D(0, 0);
+                    newTxt.LoadImage(ptrImg);
+                    return Sprite.Create(newTxt, new Rect(0, 0, newTxt.width, newTxt.height), new Vector2(0, 0));
+                }
+            }
+            return null;
+        }
         public static void CreateMenu()
         {
             // Builds the overlay canvas with a 200x250 panel offset 260 to the right of the screen
@@ -388,7 +408,8 @@ namespace sytaza
             canvas.renderMode = RenderMode.ScreenSpaceOverlay;
             NewMenu = NewMenuRoot.AddChild().transform;
             Image img = NewMenu.gameObject.AddComponent<Image>();
-            img.color = new Color(1, .75f, 1, 1);
+            img.color = ReadSetting<Color>("menucolor");
+            img.sprite = ReadSprite("backgroundimage");
             img.rectTransform.sizeDelta = new Vector2(200, 250);
             img.transform.localPosition = new Vector3(260, 0, 0);
             NewMenu = img.transform;
@@ -486,19 +507,7 @@ namespace sytaza
             // The pointer starts beside the top label, 80 units to its left.
             Pointer.transform.localPosition = new Vector3(-80, LabelPositions[0], 0);
             PoseModMenu.Pointer = Pointer.transform;
-            string ptrImg = ReadSetting<string>("pointerimage");
-            if (ptrImg != null && ptrImg.IsValid())
-            {
-                // The setting path is relative to StreamingAssets. The default is
-                // "PoseMod/Pointer.png".
-                ptrImg = Application.streamingAssetsPath + "/" + ptrImg;
-                if (File.Exists(ptrImg))
-                {
-                    Texture2D newTxt = new Texture2D(0, 0);
-                    newTxt.LoadImage(ptrImg);
-                    Pointer.sprite = Sprite.Create(newTxt, new Rect(0, 0, newTxt.width, newTxt.height), new Vector2(0, 0));
-                }
-            }
+            Pointer.sprite = ReadSprite("pointerimage");
             PoseModMenu.Pointer = Pointer.transform;
             // The menu is deactivated here so that OpenMenu below activates it and shows the main
             // menu.
@@ -648,11 +657,11 @@ namespace sytaza
         {
             try
             {
-                // Every exception is swallowed, so a chan without this event method does not stop
-                // anything.
+                // Each chan is called on its own; one without this event method is passed over.
                 PoseModChan.Broadcast(obj2 =>
                 {
-                    obj2.GetMethod(name).Invoke(null, null);
+                    MethodInfo method = obj2.GetMethod(name);
+                    if (method != null) method.Invoke(null, null);
                 });
             }
             catch { }
