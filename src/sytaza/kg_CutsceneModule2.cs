@@ -20,6 +20,7 @@ namespace sytaza
         private Dictionary<string, object> Vars = new Dictionary<string, object>();
         private Dictionary<string, kg_cutsceneMacro> Macros = new Dictionary<string, kg_cutsceneMacro>();
         private List<string> FileLines;
+        private Dictionary<int, string> Branches = new Dictionary<int, string>();
 
         private string[] Commands;
         private int CurrentCommand = 0;
@@ -585,31 +586,30 @@ namespace sytaza
                                     case "add":
                                         {
                                             string varName = Commands[1].Trim();
-                                            // The variable must already hold a boxed float. A
-                                            // string stored by "[name]:text" fails the cast, and
-                                            // the error is logged.
-                                            Vars[varName] = (float)Vars[varName] + sytaza.ToFloat(Commands[2].Trim());
+                                            // The variable may hold a float or text holding a
+                                            // number, such as one stored by "[name]:5".
+                                            Vars[varName] = Convert.ToSingle(Vars[varName]) + sytaza.ToFloat(Commands[2].Trim());
                                             break;
                                         }
 
                                     case "sub":
                                         {
                                             string varName = Commands[1].Trim();
-                                            Vars[varName] = (float)Vars[varName] - sytaza.ToFloat(Commands[2].Trim());
+                                            Vars[varName] = Convert.ToSingle(Vars[varName]) - sytaza.ToFloat(Commands[2].Trim());
                                             break;
                                         }
 
                                     case "mul":
                                         {
                                             string varName = Commands[1].Trim();
-                                            Vars[varName] = (float)Vars[varName] * sytaza.ToFloat(Commands[2].Trim());
+                                            Vars[varName] = Convert.ToSingle(Vars[varName]) * sytaza.ToFloat(Commands[2].Trim());
                                             break;
                                         }
 
                                     case "div":
                                         {
                                             string varName = Commands[1].Trim();
-                                            Vars[varName] = (float)Vars[varName] / sytaza.ToFloat(Commands[2].Trim());
+                                            Vars[varName] = Convert.ToSingle(Vars[varName]) / sytaza.ToFloat(Commands[2].Trim());
                                             break;
                                         }
 
@@ -774,17 +774,22 @@ namespace sytaza
 
             }
 
-            //then
-            if (FileLines[CurrentCommand + 1].Trim().ToLower().StartsWith("then:"))
-                FileLines[CurrentCommand + 1] = FileLines[CurrentCommand + 1].Trim().Remove(0, 5);
+            // Results joined by AND/OR go through the gate parser.
+            bool result = newLine.Contains("<") ? IF_Condition(new string[] { newLine }) : sytaza.ReadBool(newLine);
 
-            //else
-            if (FileLines[CurrentCommand + 2].Trim().ToLower().StartsWith("else:"))
-                FileLines[CurrentCommand + 2] = FileLines[CurrentCommand + 2].Trim().Remove(0, 5);
+            // The then line (next) and else line (after it) keep their text in Branches, so each
+            // time the if runs, the branch that matches is put in place and the other blanked.
+            for (int b = 1; b <= 2; b++)
+            {
+                int at = CurrentCommand + b;
+                if (!Branches.ContainsKey(at) && at < FileLines.Count && FileLines[at].Trim().ToLower().StartsWith(b == 1 ? "then:" : "else:"))
+                    Branches[at] = FileLines[at].Trim().Remove(0, 5);
+                if (Branches.ContainsKey(at))
+                    FileLines[at] = (b == 1) == result ? Branches[at] : string.Empty;
+            }
 
-            // When false, the line after the if is skipped, and End advances once more. The line
-            // after that, usually the else line, always runs.
-            if (!sytaza.ReadBool(newLine.Replace("<", "").Replace(">", "")))
+            // When false, the line after the if is skipped, and End advances once more.
+            if (!result)
                 CurrentCommand++;
         }
 
@@ -807,29 +812,16 @@ namespace sytaza
                 string cLine = condition[0].Replace(" ", "").Replace("<False>", "0").Replace("<True>", "1").Replace("AND", "2").Replace("OR", "3");
 
                 bool retVal = sytaza.ReadBool(cLine[0].ToString());
-                bool and = false;
-                if (cLine.Length == 1)
-                    return retVal;
 
-                for (int i = 0; i < cLine.Length; i++)
+                // Each operand after the first is joined by the operator before it.
+                for (int i = 2; i < cLine.Length; i += 2)
                 {
-                    if (!(i + 1 < cLine.Length))
-                    {
-                        if (and)
-                            return retVal && sytaza.ReadBool(cLine[i].ToString());
-                        else
-                            return retVal || sytaza.ReadBool(cLine[i].ToString());
-                    }
-                    else
-                        and = cLine[i + 1] == '2';
-
-                    if (and)
+                    if (cLine[i - 1] == '2')
                         retVal = retVal && sytaza.ReadBool(cLine[i].ToString());
                     else
                         retVal = retVal || sytaza.ReadBool(cLine[i].ToString());
-
-                    i++;
                 }
+                return retVal;
             }
 
 

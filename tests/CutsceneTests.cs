@@ -1,0 +1,99 @@
+using UnityEngine;
+using Xunit;
+
+public class CutsceneTests
+{
+    static SkinnedMeshRenderer Body => GameObject.Find("YandereChan").transform.Find("Body").GetComponent<SkinnedMeshRenderer>();
+    static float Shape(string name) { return Body.GetBlendShapeWeight(Body.sharedMesh.GetBlendShapeIndex(name)); }
+
+    [Fact]
+    public void OnlyTheMatchingBranchRunsEachTimeTheIfIsReached()
+    {
+        Game.Start();
+        Game.Script("branches", 40,
+            "[n]:x",
+            "[v]:10",
+            "label:top",
+            "if:(equals:[n]:x)",
+            "then:shape:yan:Smile:[v]",
+            "else:shape:yan:Sad:[v]",
+            "if:(equals:[v]:30)",
+            "then:end",
+            "jmp:[v]",
+            "label:10",
+            "[n]:y",
+            "[v]:20",
+            "jmp:top",
+            "label:20",
+            "[n]:x",
+            "[v]:30",
+            "jmp:top");
+        Assert.Equal(30, Shape("Smile"));
+        Assert.Equal(20, Shape("Sad"));
+    }
+
+    [Fact]
+    public void ConditionsJoinedByAndOrAreCombined()
+    {
+        Game.Start();
+        Game.Script("gates", 20,
+            "if:(equals:a:a)AND(equals:a:b)",
+            "then:shape:yan:Smile:100",
+            "if:(equals:a:a)OR(equals:a:b)",
+            "then:shape:yan:Sad:100",
+            "if:1",
+            "then:shape:yan:Angry:100",
+            "if:0",
+            "then:shape:yan:Blink:100",
+            "if:((equals:a:a)AND(equals:b:b))",
+            "then:shape:yan:Pout:100");
+        Assert.Equal(0, Shape("Smile"));
+        Assert.Equal(100, Shape("Sad"));
+        Assert.Equal(100, Shape("Angry"));
+        Assert.Equal(0, Shape("Blink"));
+        Assert.Equal(100, Shape("Pout"));
+        Assert.Equal("", Game.Errors);
+    }
+
+    [Fact]
+    public void EachOperatorJoinsTheOperandAfterIt()
+    {
+        Game.Start();
+        Game.Script("operators", 10,
+            "if:((equals:a:a)AND(equals:a:b)OR(equals:a:b))",
+            "then:shape:yan:Smile:100");
+        Assert.Equal(0, Shape("Smile"));
+    }
+
+    [Fact]
+    public void ArithmeticTakesNumbersStoredAsTextOrRead()
+    {
+        Game.Start();
+        YandereScript yan = Object.FindObjectOfType<YandereScript>();
+        float sanity = yan.Sanity;
+        Game.Script("arithmetic", 15,
+            "[n]:5",
+            "add:n:2",
+            "mul:n:3",
+            "sub:n:1",
+            "div:n:4",
+            "<YandereScript>:YandereChan:SET:Reputation:[n]",
+            "[s]:<YandereScript>:YandereChan:Sanity",
+            "add:s:1",
+            "<YandereScript>:YandereChan:SET:Sanity:[s]");
+        Assert.Equal(5, yan.Reputation);
+        Assert.Equal(sanity + 1, yan.Sanity);
+        Assert.Equal("", Game.Errors);
+    }
+
+    [Fact]
+    public void AnErrorIsLoggedAndTheScriptGoesOn()
+    {
+        Game.Start();
+        Game.Script("errors", 5,
+            "nosuchcommand:1",
+            "shape:yan:Smile:100");
+        Assert.Contains("nosuchcommand", Game.Errors);
+        Assert.Equal(100, Shape("Smile"));
+    }
+}
