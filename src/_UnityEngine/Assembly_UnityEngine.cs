@@ -180,8 +180,8 @@ namespace _UnityEngine
                 try { kg_PoseMod2.StartCutscene("ModScript/" + sceneName, false); } catch { }
                 switch (sceneName)
                 {
-                    case "SchoolScene": { kg_PoseMod2.StartCutscene("ModScript/yan", false); break; }
-                    case "WelcomeScene": { kg_PoseMod2.StartCutscene("ModScript/welcome", false); break; }
+                    case "SchoolScene": { try { kg_PoseMod2.StartCutscene("ModScript/yan", false); } catch { } break; }
+                    case "WelcomeScene": { try { kg_PoseMod2.StartCutscene("ModScript/welcome", false); } catch { } break; }
                 }
 
                 // Runs after the scene-specific scripts and is not wrapped, so an exception here

@@ -414,13 +414,13 @@ namespace sytaza
                 switch (letter)
                 {
                     case 0:
-                        incVal = new Color(increase ? Amount : -Amount, 0, 0);
+                        incVal = new Color(increase ? Amount : -Amount, 0, 0, 0);
                         break;
                     case 1:
-                        incVal = new Color(0, increase ? Amount : -Amount, 0);
+                        incVal = new Color(0, increase ? Amount : -Amount, 0, 0);
                         break;
                     case 2:
-                        incVal = new Color(0, 0, increase ? Amount : -Amount);
+                        incVal = new Color(0, 0, increase ? Amount : -Amount, 0);
                         break;
                     default:
                         // Only reached for values other than 0..2, which no button here sends.

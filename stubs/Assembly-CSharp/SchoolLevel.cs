@@ -1,7 +1,7 @@
 // Stand-in for the game's school level: what the game's level file would hold, built in code into
 // the current scene. It makes the player with the player's camera, eight students (two boys, five
-// girls and a teacher) with their routes, the clock, the student manager, a floor and a wall that
-// a camera can look at, a door with an animator and a prompt, the rooftop, and the UI font.
+// girls and a teacher) with their routes, the clock, the student manager, a floor, a wall and a
+// locker that a camera can look at, a door with an animator and a prompt, the rooftop, and the UI font.
 using UnityEngine;
 
 public static class SchoolLevel
@@ -69,6 +69,14 @@ public static class SchoolLevel
         wall.transform.position = new Vector3(0, 2.5f, 15);
         wall.AddComponent<MeshRenderer>().material.color = new Color(0.9f, 0.9f, 0.8f);
         wall.AddComponent<BoxCollider>().size = new Vector3(40, 5, 1);
+
+        // A locker in front of the player, moved by physics, its door the part that collides.
+        GameObject locker = new GameObject("Locker");
+        locker.transform.position = new Vector3(0, 0, 3);
+        locker.AddComponent<Rigidbody>();
+        BoxCollider lockerDoor = Child(locker.transform, "LockerDoor", Vector3.zero).AddComponent<BoxCollider>();
+        lockerDoor.center = new Vector3(0, 1, 0);
+        lockerDoor.size = new Vector3(1, 2, 0.5f);
 
         BuildDoor();
         BuildRooftop();

@@ -198,7 +198,10 @@ namespace UnityEngine
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
         public float distance { get; internal set; }
-        public Transform transform => collider == null ? null : collider.transform;
+        /// <summary>
+        /// The rigidbody's transform when the collider has one, else the collider's.
+        /// </summary>
+        public Transform transform => collider == null ? null : rigidbody != null ? rigidbody.transform : collider.transform;
         public Rigidbody rigidbody => collider == null ? null : collider.attachedRigidbody;
     }
 
