@@ -4,12 +4,6 @@ using Xunit;
 
 public class AdvancedEditTests
 {
-    static void SelectFirstStudent(params string[] rows)
-    {
-        Game.Open("Edit Characters", "Select a Character", "0 - Aoi Hoshino", "Select in Advanced menu");
-        foreach (string row in rows) Game.Pick(row);
-    }
-
     [Fact]
     public void SelectSomethingPicksASkinnedMesh()
     {
@@ -29,7 +23,7 @@ public class AdvancedEditTests
         Transform student = Game.Student(1).transform;
         Game.Student(1).GetComponent<AIPath>().canMove = false;
         Vector3 start = student.localPosition;
-        SelectFirstStudent("Edit Transform", "Rotation");
+        Game.EditFirstStudent("Select in Advanced menu", "Edit Transform", "Rotation");
         Assert.Equal(new[] { "X 0", "Y 0", "Z 0" }, new[] { Game.Rows[0], Game.Rows[1], Game.Rows[2] });
         Game.MoveTo("Amount");
         Game.Keys("d");
@@ -62,7 +56,7 @@ public class AdvancedEditTests
     public void DuplicateCopiesTheSelectionAndPlacePutsItAtThePlayer()
     {
         Game.Start();
-        SelectFirstStudent("Edit Transform", "Duplicate");
+        Game.EditFirstStudent("Select in Advanced menu", "Edit Transform", "Duplicate");
         GameObject copy = GameObject.Find("Student_1(Clone)");
         Assert.NotNull(copy.transform.Find("Hips/Spine/Chest/Neck/Head"));
         Assert.Equal("Aoi Hoshino", copy.GetComponent<StudentScript>().Name);
@@ -74,7 +68,7 @@ public class AdvancedEditTests
     public void ChildAndParentBoneMoveTheSelection()
     {
         Game.Start();
-        SelectFirstStudent("Select child bone", "Hips");
+        Game.EditFirstStudent("Select in Advanced menu", "Select child bone", "Hips");
         Assert.Equal("Hips", Game.Rows[1]);
         Game.Pick("Select child bone");
         Game.Pick("Spine");
@@ -88,7 +82,7 @@ public class AdvancedEditTests
     {
         Game.Start();
         SkinnedMeshRenderer body = Game.Student(1).GetComponentInChildren<SkinnedMeshRenderer>();
-        SelectFirstStudent("Shapes", "Blink");
+        Game.EditFirstStudent("Select in Advanced menu", "Shapes", "Blink");
         Assert.Equal(new[] { "Blink", "0" }, new[] { Game.Rows[0], Game.Rows[1] });
         Game.Pick("Set to 100");
         Assert.Equal(100, body.GetBlendShapeWeight(1));

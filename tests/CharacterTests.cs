@@ -6,12 +6,6 @@ using Xunit;
 
 public class CharacterTests
 {
-    static void Customize(params string[] rows)
-    {
-        Game.Open("Edit Characters", "Select a Character", "0 - Aoi Hoshino", "Customize Character");
-        foreach (string row in rows) Game.Pick(row);
-    }
-
     static GameObject[] Shown(GameObject[] set) { return set.Where(g => g != null && g.activeSelf).ToArray(); }
 
     [Fact]
@@ -40,7 +34,7 @@ public class CharacterTests
     {
         Game.Start();
         StudentScript student = Game.Student(1).GetComponent<StudentScript>();
-        Customize();
+        Game.EditFirstStudent("Customize Character");
         Game.MoveTo("Clothes");
         var steps = new int[5];
         for (int i = 0; i < 5; i++)
@@ -58,7 +52,7 @@ public class CharacterTests
     {
         Game.Start();
         CosmeticScript cosmetic = Game.Student(1).GetComponent<CosmeticScript>();
-        Customize("Accessories", "2 - Headband");
+        Game.EditFirstStudent("Customize Character", "Accessories", "2 - Headband");
         Assert.Equal(new[] { cosmetic.FemaleAccessories[2] }, Shown(cosmetic.FemaleAccessories));
         Assert.Equal(2, cosmetic.Accessory);
         Game.Pick("Close");
@@ -75,7 +69,7 @@ public class CharacterTests
         Game.Start();
         Renderer hair = Game.Student(1).GetComponent<CosmeticScript>().HairRenderer;
         Color start = hair.material.color;
-        Customize("Hair Color");
+        Game.EditFirstStudent("Customize Character", "Hair Color");
         Assert.Equal("Red " + start.r.ToString("0.###"), Game.Rows[0]);
         Game.MoveTo("Amount");
         Game.Keys("d");
@@ -100,7 +94,7 @@ public class CharacterTests
     {
         Game.Start();
         StudentScript student = Game.Student(1).GetComponent<StudentScript>();
-        Game.Open("Edit Characters", "Select a Character", "0 - Aoi Hoshino", "Edit Pose", "Edit Mode");
+        Game.EditFirstStudent("Edit Pose", "Edit Mode");
         Assert.Equal("Edit Mode : True", Game.Rows[0]);
         Assert.True(student.Stop && student.ClubActivity && !student.Pathfinding.canMove && !student.Pathfinding.canSearch);
         Game.Keys("e");

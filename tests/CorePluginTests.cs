@@ -5,17 +5,11 @@ using Xunit;
 
 public class CorePluginTests
 {
-    static void EditFirstStudent(params string[] rows)
-    {
-        Game.Open("Edit Characters", "Select a Character", "0 - Aoi Hoshino");
-        foreach (string row in rows) Game.Pick(row);
-    }
-
     [Fact]
     public void ExistingAnimationsListsTheClipsAndPlaysThePickedOne()
     {
         Game.Start();
-        EditFirstStudent("Edit Pose", "Existing Animations");
+        Game.EditFirstStudent("Edit Pose", "Existing Animations");
         Assert.Equal(new[] { "UP", "f02_idle_00", "f02_walk_00", "f02_run_00", "f02_pose_00", "f02_pose_01", "f02_sit_00", "f02_wave_00", "DOWN", "Close" }, Game.Rows);
         Game.Pick("f02_wave_00");
         Assert.True(Game.Student(1).GetComponent<Animation>().IsPlaying("f02_wave_00"));
@@ -27,7 +21,7 @@ public class CorePluginTests
         Game.Start();
         string portrait = Application.streamingAssetsPath + "/Portraits/Aoi Hoshino.png";
         File.Delete(portrait);
-        EditFirstStudent("Edit Pose", "Create Portrait");
+        Game.EditFirstStudent("Edit Pose", "Create Portrait");
         Assert.True(File.Exists(portrait));
         Game.Keys("");
         Assert.Null(GameObject.Find("PoseMod_PortraitCamera"));

@@ -71,6 +71,15 @@ public static class Game
         foreach (string row in rows) Pick(row);
     }
 
+    /// <summary>
+    /// Opens Edit Characters, selects the first student, then picks the rows given.
+    /// </summary>
+    public static void EditFirstStudent(params string[] rows)
+    {
+        Open("Edit Characters", "Select a Character", "0 - Aoi Hoshino");
+        foreach (string row in rows) Pick(row);
+    }
+
     public static GameObject Student(int index) { return GameObject.Find("Student_" + index); }
 
     /// <summary>

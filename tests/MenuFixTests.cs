@@ -28,7 +28,7 @@ public class MenuFixTests
     public void AdvancedEditAnimationsPlaysThePickedClipOnItsComponent()
     {
         Game.Start();
-        Game.Open("Edit Characters", "Select a Character", "0 - Aoi Hoshino", "Select in Advanced menu", "Animations");
+        Game.EditFirstStudent("Select in Advanced menu", "Animations");
         Assert.Equal("f02_idle_00", Game.Rows[1]);
         Game.Pick("f02_sit_00");
         Assert.True(Game.Student(1).GetComponent<Animation>().IsPlaying("f02_sit_00"));
@@ -66,7 +66,7 @@ public class MenuFixTests
     public void UpOnAListShorterThanAPageStaysOnItsFirstPage()
     {
         Game.Start();
-        Game.Open("Edit Characters", "Select a Character", "0 - Aoi Hoshino", "Edit Pose", "Save Pose");
+        Game.EditFirstStudent("Edit Pose", "Save Pose");
         Game.Keys("e");
         Game.Pick("Load Pose");
         Game.MoveTo("UP");
