@@ -249,7 +249,7 @@ public static class SchoolLevel
 
     static AnimationClip Clip(string name)
     {
-        return new AnimationClip { name = name, wrapMode = WrapMode.Loop };
+        return new AnimationClip { name = name };
     }
 
     static Mesh BodyMesh(string name)

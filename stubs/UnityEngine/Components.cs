@@ -149,22 +149,27 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect }; }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture }; }
     }
 
     public class Camera : Behaviour
     {
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000;
-        public float fieldOfView = 60;
-        public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
     }
 
     public class Collider : Component
     {
         public bool enabled = true;
-        public Rigidbody attachedRigidbody => (Rigidbody)gameObject.GetComponentInParent(typeof(Rigidbody));
+        public Rigidbody attachedRigidbody
+        {
+            get
+            {
+                for (Transform t = transform; t != null; t = t.parent)
+                    if (t.gameObject.GetComponent<Rigidbody>() != null) return t.gameObject.GetComponent<Rigidbody>();
+                return null;
+            }
+        }
         /// <summary>
         /// The collider's box in world space, centre and size; rotation is not taken into account.
         /// </summary>
@@ -183,15 +188,12 @@ namespace UnityEngine
         public float radius = 0.5f;
         public float height = 2;
         public Vector3 center = Vector3.zero;
-        public bool isGrounded = true;
         internal override void Box(out Vector3 c, out Vector3 s) { c = transform.TransformPoint(center); s = new Vector3(radius * 2, height, radius * 2); }
-        public void Move(Vector3 motion) { transform.position += motion; }
     }
 
-    public class Rigidbody : Component
-    {
-        public bool isKinematic;
-    }
+
+
+    public class Rigidbody : Component { }
 
     public struct RaycastHit
     {
@@ -230,10 +232,6 @@ namespace UnityEngine
             }
             return hitInfo.collider != null;
         }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
-        {
-            return Raycast(origin, direction, out hitInfo, maxDistance, -5);
-        }
 
         static bool Slab(Vector3 o, Vector3 d, Vector3 min, Vector3 max, out float t)
         {
@@ -257,22 +255,13 @@ namespace UnityEngine
         }
     }
 
-    public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-
-    public class AnimationClip : Object
-    {
-        public float length = 1;
-        public WrapMode wrapMode;
-    }
+    public class AnimationClip : Object { }
 
     public class AnimationState
     {
         public string name;
         public AnimationClip clip;
-        public float speed = 1, weight = 1, time;
         public bool enabled;
-        public WrapMode wrapMode;
-        public float length => clip.length;
     }
 
     /// <summary>
@@ -282,7 +271,6 @@ namespace UnityEngine
     {
         List<AnimationState> states = new List<AnimationState>();
         public AnimationClip clip;
-        public bool playAutomatically = true;
 
         public AnimationState this[string name] => states.FirstOrDefault(s => s.name == name);
         public IEnumerator GetEnumerator() { return states.ToList().GetEnumerator(); }
@@ -291,11 +279,10 @@ namespace UnityEngine
         public void AddClip(AnimationClip clip, string newName)
         {
             RemoveClip(newName);
-            states.Add(new AnimationState { name = newName, clip = clip, wrapMode = clip.wrapMode });
+            states.Add(new AnimationState { name = newName, clip = clip });
             if (this.clip == null) this.clip = clip;
         }
         public void RemoveClip(string clipName) { states.RemoveAll(s => s.name == clipName); }
-        public void RemoveClip(AnimationClip clip) { states.RemoveAll(s => s.clip == clip); }
         public int GetClipCount() { return states.Count; }
         public AnimationClip GetClip(string name) { return this[name]?.clip; }
 
@@ -308,17 +295,14 @@ namespace UnityEngine
             if (state == null) return false;
             foreach (AnimationState s in states) s.enabled = false;
             state.enabled = true;
-            state.time = 0;
             return true;
         }
-        public bool Play() { return clip != null && Play(states.FirstOrDefault(s => s.clip == clip)?.name ?? ""); }
         public void CrossFade(string animation) { Play(animation); }
         public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
         public void Stop() { foreach (AnimationState s in states) s.enabled = false; }
-        public void Stop(string name) { AnimationState s = this[name]; if (s != null) s.enabled = false; }
         internal override void AfterClone()
         {
-            states = states.Select(s => new AnimationState { name = s.name, clip = s.clip, speed = s.speed, weight = s.weight, wrapMode = s.wrapMode }).ToList();
+            states = states.Select(s => new AnimationState { name = s.name, clip = s.clip }).ToList();
         }
     }
 
@@ -339,7 +323,6 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public RuntimeAnimatorController runtimeAnimatorController;
-        public float speed = 1;
         AnimationClip current;
 
         /// <summary>

@@ -132,21 +132,6 @@ namespace UnityEngine
             LevelLoaded?.Invoke(name);
         }
 
-        /// <summary>
-        /// Removes every object, those kept across levels too, and the pending invokes.
-        /// </summary>
-        public static void Reset()
-        {
-            lock (Sync)
-            {
-                foreach (Object o in AllObjects) o.destroyed = true;
-                AllObjects.Clear();
-                toDestroy.Clear();
-                invokes.Clear();
-            }
-            pendingLevel = null;
-        }
-
         internal static void Destroy(Object obj)
         {
             if (!inFrame) { DestroyNow(obj); return; }
@@ -192,11 +177,6 @@ namespace UnityEngine
         internal static void ScheduleInvoke(MonoBehaviour target, string method, float delay)
         {
             lock (Sync) invokes.Add(new Invocation { Target = target, Method = method, Time = Time.time + delay, Frame = Time.frameCount });
-        }
-
-        internal static void CancelInvokes(MonoBehaviour target)
-        {
-            lock (Sync) invokes.RemoveAll(i => i.Target == target);
         }
 
         static MethodInfo FindMethod(Type type, string name, int paramCount)
@@ -313,8 +293,6 @@ namespace UnityEngine
     {
         public static bool GetKey(KeyCode key) { return Engine.input.Keys.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return Engine.input.Keys.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return Engine.input.Keys.Contains(key); }
-        public static bool GetButton(string buttonName) { return Engine.input.Buttons.Contains(buttonName); }
         public static bool GetButtonDown(string buttonName) { return Engine.input.Buttons.Contains(buttonName); }
         /// <summary>
         /// Horizontal follows A/D and the arrows, Vertical W/S and the arrows, "Mouse X" and
@@ -369,12 +347,6 @@ namespace UnityEngine
         static Dictionary<string, object> prefs = new Dictionary<string, object>();
         public static float GetFloat(string key, float defaultValue = 0) { object v; return prefs.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
         public static void SetFloat(string key, float value) { prefs[key] = value; }
-        public static int GetInt(string key, int defaultValue = 0) { object v; return prefs.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
-        public static void SetInt(string key, int value) { prefs[key] = value; }
-        public static string GetString(string key, string defaultValue = "") { object v; return prefs.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
-        public static void SetString(string key, string value) { prefs[key] = value; }
-        public static bool HasKey(string key) { return prefs.ContainsKey(key); }
-        public static void DeleteAll() { prefs.Clear(); }
     }
 
     public static class Resources

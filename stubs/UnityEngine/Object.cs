@@ -44,7 +44,6 @@ namespace UnityEngine
         public static implicit operator bool(Object o) { return !IsNull(o); }
 
         public static void Destroy(Object obj) { if (!IsNull(obj)) Engine.Destroy(obj); }
-        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -153,17 +152,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
         public Component GetComponentInChildren(Type type, bool includeInactive = false) { return GetComponentsInChildren(type, includeInactive).FirstOrDefault(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-        public Component GetComponentInParent(Type type)
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                Component c = t.gameObject.GetComponent(type);
-                if (c != null) return c;
-            }
-            return null;
-        }
-
-        public bool CompareTag(string t) { return tag == t; }
 
         /// <summary>
         /// An active object by name, or by a path such as "Parent/Child".
@@ -185,8 +173,6 @@ namespace UnityEngine
             return all.FirstOrDefault(go => go.name == name);
         }
         public static GameObject FindGameObjectWithTag(string tag) { return FindObjectsOfType<GameObject>().FirstOrDefault(go => go.tag == tag); }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject[] FindGameObjectsWithTag(string tag) { return FindObjectsOfType<GameObject>().Where(go => go.tag == tag).ToArray(); }
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
@@ -216,7 +202,6 @@ namespace UnityEngine
         public Transform transform => m_gameObject.transform;
         public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
         public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
-        public bool CompareTag(string t) { return m_gameObject.tag == t; }
 
         public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
@@ -241,7 +226,6 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         public bool enabled = true;
-        public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -250,7 +234,6 @@ namespace UnityEngine
         /// Calls the method by name after the delay, on a later frame even for a delay of 0.
         /// </summary>
         public void Invoke(string methodName, float time) { Engine.ScheduleInvoke(this, methodName, time); }
-        public void CancelInvoke() { Engine.CancelInvokes(this); }
         public static void print(object message) { Debug.Log(message); }
     }
 
@@ -300,11 +283,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.m_parent) if (t == p) return true;
-            return false;
-        }
 
         public Vector3 localPosition { get { return m_localPosition; } set { m_localPosition = value; } }
         public Vector3 localScale { get { return m_localScale; } set { m_localScale = value; } }
@@ -332,8 +310,6 @@ namespace UnityEngine
             set { m_localPosition = m_parent == null ? value : m_parent.InverseTransformPoint(value); }
         }
         public Vector3 forward => rotation * Vector3.forward;
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
         public Vector3 TransformPoint(Vector3 point) { return position + rotation * Vector3.Scale(lossyScale, point); }
@@ -343,7 +319,6 @@ namespace UnityEngine
             Vector3 s = lossyScale;
             return new Vector3(s.x == 0 ? 0 : local.x / s.x, s.y == 0 ? 0 : local.y / s.y, s.z == 0 ? 0 : local.z / s.z);
         }
-        public void Translate(Vector3 translation) { position += translation; }
         public void LookAt(Vector3 worldPosition)
         {
             Vector3 d = worldPosition - position;
