@@ -64,6 +64,19 @@ public class CharacterTests
     }
 
     [Fact]
+    public void NoneHidesEveryAccessoryOrHairStyleAndStoresItsIndex()
+    {
+        Game.Start();
+        CosmeticScript cosmetic = Game.Student(1).GetComponent<CosmeticScript>();
+        Game.EditFirstStudent("Customize Character", "Accessories", "2 - Headband", "Close", "Accessories", "0 - None", "Close", "Hair Style", "0 - None");
+        Assert.Empty(Shown(cosmetic.FemaleAccessories));
+        Assert.Equal(0, cosmetic.Accessory);
+        Assert.Empty(Shown(cosmetic.FemaleHair));
+        Assert.Equal(0, cosmetic.Hairstyle);
+        Assert.Null(cosmetic.HairRenderer);
+    }
+
+    [Fact]
     public void HairColorChangesTheHairByAmountResetsAndClears()
     {
         Game.Start();
@@ -87,6 +100,17 @@ public class CharacterTests
         Assert.Equal(start, hair.material.color);
         Game.Pick("Clear");
         Assert.Equal(Color.white, hair.material.color);
+    }
+
+    [Fact]
+    public void EditPoseOpenedAgainShowsTheStudentStillFrozen()
+    {
+        Game.Start();
+        StudentScript student = Game.Student(1).GetComponent<StudentScript>();
+        Game.EditFirstStudent("Edit Pose", "Edit Mode", "Back", "Edit Pose");
+        Assert.Equal("Edit Mode : True", Game.Rows[0]);
+        Game.Pick("Edit Mode");
+        Assert.False(student.Stop);
     }
 
     [Fact]

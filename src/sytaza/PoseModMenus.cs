@@ -631,9 +631,8 @@ namespace sytaza
                     // student made above, so the accessory array is the one that was listed.
                     var accessories = Student.Accessories;
                     foreach (GameObject accessory in accessories) if (accessory != null) accessory.SetActive(false);
-                    // A "None" entry has a null accessory, so picking it throws here, after all
-                    // others have been hidden.
-                    accessories[index].SetActive(true);
+                    // A "None" entry has a null accessory: all are hidden and none is shown.
+                    if (accessories[index] != null) accessories[index].SetActive(true);
                     MonoBehaviour cosmetic = sytaza.GetFieldValue(student.StudentScript, "Cosmetic") as MonoBehaviour;
                     // Cosmetic's Accessory index is kept in step with the active object so the
                     // game's own state matches what is shown.
@@ -662,12 +661,12 @@ namespace sytaza
                     // built.
                     var hairstyles = Student.Hairstyles;
                     foreach (GameObject hairstyle in hairstyles) if (hairstyle != null) hairstyle.SetActive(false);
-                    hairstyles[index].SetActive(true);
+                    if (hairstyles[index] != null) hairstyles[index].SetActive(true);
                     MonoBehaviour cosmetic = sytaza.GetFieldValue(student.StudentScript, "Cosmetic") as MonoBehaviour;
                     sytaza.EditFieldAndProperty(cosmetic, "Hairstyle", index);
                     // HairRenderer is updated so that the Hair Color menu colours the hairstyle
-                    // now shown.
-                    sytaza.EditFieldAndProperty(cosmetic, "HairRenderer", hairstyles[index].GetComponentInChildren<Renderer>());
+                    // now shown, and none after "None".
+                    sytaza.EditFieldAndProperty(cosmetic, "HairRenderer", hairstyles[index] != null ? hairstyles[index].GetComponentInChildren<Renderer>() : null);
                 });
             }
             public override void Func4()
@@ -718,8 +717,10 @@ namespace sytaza
             public override void OnOpen()
             {
                 // A fresh wrapper is built on each opening so the menu follows the character now
-                // selected; the other buttons use this static copy.
+                // selected; the other buttons use this static copy. Its flag is read from the
+                // student's Stop, which the EditMode setter writes.
                 Student = new Yan_Student(kg_PoseMod2.EditCharacter);
+                Student._EditMode = (bool)sytaza.GetFieldValue(Student.StudentScript, "Stop");
                 kg_PoseMod2.Labels[0].text = "Edit Mode : " + Student._EditMode.ToString();
             }
             public override void Func1()
@@ -1037,8 +1038,8 @@ namespace sytaza
                     var hairstyles = Yan.Hairstyles;
                     foreach (GameObject hairstyle in hairstyles) if (hairstyle != null) hairstyle.SetActive(false);
                     // The hair chosen is shown and its index stored in Yan.Hairstyle; a "None"
-                    // entry is null and throws here.
-                    hairstyles[index].SetActive(true);
+                    // entry is null and shows nothing.
+                    if (hairstyles[index] != null) hairstyles[index].SetActive(true);
                     Yan.Hairstyle = index;    
                 });
             }
