@@ -27,7 +27,7 @@ public class RuleTests
         hidden.SetActive(false);
         GameObject[] active = UnityEngine.Object.FindObjectsOfType<GameObject>(), all = Resources.FindObjectsOfTypeAll<GameObject>();
         Assert.Same(door, P("GameObject", "Door"));
-        Assert.Same(door, P("Transform", "<0>", door));
+        Assert.Same(door.transform, P("Transform", "<0>", door));
         Assert.Same(door, P("GameObject", "<1>Door"));
         Assert.Same(hidden, P("GameObject", "<1,true>Hidden"));
         Assert.Same(active[3], P("GameObject", "<3>"));

@@ -94,4 +94,15 @@ public class ScriptTests
         Game.Script("plugin", 3, "rename:Wall:Bricks");
         Assert.NotNull(GameObject.Find("Bricks"));
     }
+
+    [Fact]
+    public void TypeAddressesAndTransformAndQuaternionParametersReachTheirObjects()
+    {
+        Game.Start();
+        GameObject.Find("Door").transform.rotation = Quaternion.Euler(0, 90, 0);
+        Game.Script("addresses", 3, "<StudentScript>:>StudentScript:SET:Name:String:Found", "face:Student_2:Door");
+        Assert.Equal("Found", Object.FindObjectOfType<StudentScript>().Name);
+        Assert.Equal(Quaternion.Euler(0, 90, 0), Game.Student(2).transform.rotation);
+        Assert.Equal("", Game.Errors);
+    }
 }

@@ -96,6 +96,7 @@ public class StuffTests
         GameObject cam = kg_PoseMod2.FreeCamGM.gameObject, menu = kg_PoseMod2.NewMenuRoot;
         Game.Keys("f10");
         Assert.True(cam == null && menu == null);
+        Assert.True(YanSim.Yan.CanMove);
         Game.Keys("x");
         Assert.True(kg_PoseMod2.NewMenuRoot != null && kg_PoseMod2.NewMenuRoot.activeSelf);
         Assert.Equal("Edit Characters", Game.Rows[0]);

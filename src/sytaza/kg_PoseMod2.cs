@@ -226,12 +226,13 @@ namespace sytaza
         // Update is called once per frame
         public void Update()
         {
-            // F10 tears down the free camera and the menu. Reading FreeCamGM here builds a camera
-            // first if none exists, and then destroys it.
+            // F10 tears down the free camera and the menu and lets the player move. Reading
+            // FreeCamGM here builds a camera first if none exists, and then destroys it.
             if (Input.GetKeyUp(KeyCode.F10))
             {
                 FreeCam = false;
                 Noclip = false;
+                Yan.CanMove = true;
                 Destroy(FreeCamGM.gameObject);
                 Destroy(NewMenuRoot);
             }
@@ -756,9 +757,9 @@ namespace sytaza
                                     break;
                             }
                             break;
-                        // ">TypeName" returns the first object of that type. If Type.GetType
-                        // fails, the type is taken from the first component that sytaza.AllOf
-                        // returns.
+                        // ">TypeName" returns the object of the first component of that type. If
+                        // Type.GetType fails, the type is taken from the first component that
+                        // sytaza.AllOf returns.
                         case '>':
                             theValue = theValue.Remove(0, 1);
                             Type tpee = Type.GetType(theValue);
@@ -768,7 +769,7 @@ namespace sytaza
                                 Component tp = types[0];
                                 tpee = tp.GetType();
                             }
-                            obj = (GameObject)FindObjectOfType(tpee);
+                            obj = FindObjectOfType(tpee) is Component found ? found.gameObject : null;
                             break;
                         default:
                             obj = GameObject.Find(theValue);
@@ -777,6 +778,9 @@ namespace sytaza
                     if (obj == null) {
                         throw new Exception("Object \"" + theValue + "\" not found!");
                     }
+                    // A Transform gets the object's transform and a Quaternion its rotation.
+                    if (typename.ToUpperInvariant() == "QUATERNION") return obj.transform.rotation;
+                    if (typename.ToUpperInvariant().EndsWith("TRANSFORM")) return obj.transform;
                     return obj;
                 case "YANSIM.YAN_STUDENT":
                 case "YAN_STUDENT":

@@ -8,6 +8,11 @@ public class posemod_commands_test : MonoBehaviour
     {
         obj.name = name;
     }
+
+    public void face(Transform obj, Quaternion rotation)
+    {
+        obj.rotation = rotation;
+    }
 }
 
 public class PoseModChan
