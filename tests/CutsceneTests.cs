@@ -7,6 +7,15 @@ public class CutsceneTests
     static float Shape(string name) { return Body.GetBlendShapeWeight(Body.sharedMesh.GetBlendShapeIndex(name)); }
 
     [Fact]
+    public void ALoopCountedWithAddEndsWhenEqualsMeetsTheCount()
+    {
+        Game.Start();
+        Game.Script("count", 20, "[n]:1", "label:top", "add:n:1", "shape:yan:Smile:[n]", "if:(equals:[n]:3)", "then:end", "jmp:top");
+        Assert.Equal(3, Shape("Smile"));
+        Assert.Equal("", Game.Errors);
+    }
+
+    [Fact]
     public void OnlyTheMatchingBranchRunsEachTimeTheIfIsReached()
     {
         Game.Start();

@@ -14,9 +14,12 @@ namespace kg_PoseMod
             return Application.loadedLevelName == name;
         }
 
-        public bool equals(string a, string b)
+        /// <summary>
+        /// Compares as text, so a [var] holding a number counted with add equals its digits.
+        /// </summary>
+        public bool equals(object a, object b)
         {
-            return a == b;
+            return a.ToString() == b.ToString();
         }
     }
 }
