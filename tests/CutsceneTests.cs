@@ -3,15 +3,12 @@ using Xunit;
 
 public class CutsceneTests
 {
-    static SkinnedMeshRenderer Body => GameObject.Find("YandereChan").transform.Find("Body").GetComponent<SkinnedMeshRenderer>();
-    static float Shape(string name) { return Body.GetBlendShapeWeight(Body.sharedMesh.GetBlendShapeIndex(name)); }
-
     [Fact]
     public void ALoopCountedWithAddEndsWhenEqualsMeetsTheCount()
     {
         Game.Start();
         Game.Script("count", 20, "[n]:1", "label:top", "add:n:1", "shape:yan:Smile:[n]", "if:(equals:[n]:3)", "then:end", "jmp:top");
-        Assert.Equal(3, Shape("Smile"));
+        Assert.Equal(3, Game.YanShape("Smile"));
         Assert.Equal("", Game.Errors);
     }
 
@@ -37,8 +34,8 @@ public class CutsceneTests
             "[n]:x",
             "[v]:30",
             "jmp:top");
-        Assert.Equal(30, Shape("Smile"));
-        Assert.Equal(20, Shape("Sad"));
+        Assert.Equal(30, Game.YanShape("Smile"));
+        Assert.Equal(20, Game.YanShape("Sad"));
     }
 
     [Fact]
@@ -56,11 +53,11 @@ public class CutsceneTests
             "then:shape:yan:Blink:100",
             "if:((equals:a:a)AND(equals:b:b))",
             "then:shape:yan:Pout:100");
-        Assert.Equal(0, Shape("Smile"));
-        Assert.Equal(100, Shape("Sad"));
-        Assert.Equal(100, Shape("Angry"));
-        Assert.Equal(0, Shape("Blink"));
-        Assert.Equal(100, Shape("Pout"));
+        Assert.Equal(0, Game.YanShape("Smile"));
+        Assert.Equal(100, Game.YanShape("Sad"));
+        Assert.Equal(100, Game.YanShape("Angry"));
+        Assert.Equal(0, Game.YanShape("Blink"));
+        Assert.Equal(100, Game.YanShape("Pout"));
         Assert.Equal("", Game.Errors);
     }
 
@@ -71,7 +68,7 @@ public class CutsceneTests
         Game.Script("operators", 10,
             "if:((equals:a:a)AND(equals:a:b)OR(equals:a:b))",
             "then:shape:yan:Smile:100");
-        Assert.Equal(0, Shape("Smile"));
+        Assert.Equal(0, Game.YanShape("Smile"));
     }
 
     [Fact]
@@ -103,6 +100,6 @@ public class CutsceneTests
             "nosuchcommand:1",
             "shape:yan:Smile:100");
         Assert.Contains("nosuchcommand", Game.Errors);
-        Assert.Equal(100, Shape("Smile"));
+        Assert.Equal(100, Game.YanShape("Smile"));
     }
 }

@@ -83,6 +83,15 @@ public static class Game
     public static GameObject Student(int index) { return GameObject.Find("Student_" + index); }
 
     /// <summary>
+    /// The weight of the player's face shape of that name.
+    /// </summary>
+    public static float YanShape(string name)
+    {
+        SkinnedMeshRenderer body = GameObject.Find("YandereChan").transform.Find("Body").GetComponent<SkinnedMeshRenderer>();
+        return body.GetBlendShapeWeight(body.sharedMesh.GetBlendShapeIndex(name));
+    }
+
+    /// <summary>
     /// Writes a cutscene script and runs it through the mod, one frame at a time.
     /// </summary>
     public static void Script(string name, int frames, params string[] lines)

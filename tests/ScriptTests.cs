@@ -4,12 +4,6 @@ using Xunit;
 
 public class ScriptTests
 {
-    static float YanShape(string name)
-    {
-        SkinnedMeshRenderer body = GameObject.Find("YandereChan").transform.Find("Body").GetComponent<SkinnedMeshRenderer>();
-        return body.GetBlendShapeWeight(body.sharedMesh.GetBlendShapeIndex(name));
-    }
-
     static void LevelScript(string name, string shape)
     {
         File.WriteAllText(Game.PoseMod + "Cutscenes/ModScript/" + name + ".txt", "shape:yan:" + shape + ":100");
@@ -30,13 +24,13 @@ public class ScriptTests
         LevelScript("yan", "Blink");
         LevelScript("AllScenes", "Angry");
         Load("WelcomeScene");
-        Assert.Equal(new float[] { 100, 100, 0, 100 }, new[] { YanShape("Smile"), YanShape("Sad"), YanShape("Blink"), YanShape("Angry") });
+        Assert.Equal(new float[] { 100, 100, 0, 100 }, new[] { Game.YanShape("Smile"), Game.YanShape("Sad"), Game.YanShape("Blink"), Game.YanShape("Angry") });
         Load("SchoolScene");
-        Assert.Equal(new float[] { 0, 0, 100, 100 }, new[] { YanShape("Smile"), YanShape("Sad"), YanShape("Blink"), YanShape("Angry") });
+        Assert.Equal(new float[] { 0, 0, 100, 100 }, new[] { Game.YanShape("Smile"), Game.YanShape("Sad"), Game.YanShape("Blink"), Game.YanShape("Angry") });
         // A level's own script that is missing stops none of the others.
         File.Delete(Game.PoseMod + "Cutscenes/ModScript/welcome.txt");
         Load("WelcomeScene");
-        Assert.Equal(100, YanShape("Angry"));
+        Assert.Equal(100, Game.YanShape("Angry"));
     }
 
     [Fact]
