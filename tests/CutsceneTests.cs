@@ -101,5 +101,28 @@ public class CutsceneTests
             "shape:yan:Smile:100");
         Assert.Contains("nosuchcommand", Game.Errors);
         Assert.Equal(100, Game.YanShape("Smile"));
+        Game.Script("nolabel", 5,
+            "jmp:nowhere",
+            "shape:yan:Sad:100");
+        Assert.Contains("jmp:nowhere", Game.Errors);
+        Assert.Equal(100, Game.YanShape("Sad"));
+    }
+
+    [Fact]
+    public void BlankLinesInAMacroAndObjectVariablesLeaveTheRestOfTheScriptRead()
+    {
+        Game.Start();
+        Game.Script("reading", 10,
+            "{smile}:WHO",
+            "",
+            "shape:WHO:Smile:100",
+            "#",
+            "smile:yan",
+            "[o]:<StudentScript>:Student_1:gameObject",
+            "[p]:Alice",
+            "rename:[o]:Pupil[p]");
+        Assert.Equal(100, Game.YanShape("Smile"));
+        Assert.NotNull(GameObject.Find("PupilAlice"));
+        Assert.Equal("", Game.Errors);
     }
 }

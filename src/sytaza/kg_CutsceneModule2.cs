@@ -157,7 +157,7 @@ namespace sytaza
                             for (int j = i + 1; j < FileLines.Count; j++)
                             {
                                 string m_s = FileLines[j].Trim();
-                                if (m_s[0] == '#') break;
+                                if (m_s.StartsWith("#")) break;
                                 macroLines.Add(m_s);
                             }
 
@@ -320,7 +320,11 @@ namespace sytaza
                             if (Vars[varName].GetType().Name.Contains("tring")) //Is Var a string? im lazy so use the annoying type detector
                                 valDef = Vars[varName].ToString();
                             else
-                                return retVal;
+                            {
+                                // Any other variable stays as "[name]", to be passed as its object.
+                                isVar = true;
+                                continue;
+                            }
                         }
                         else
                             valDef = string.Empty;
@@ -512,7 +516,7 @@ namespace sytaza
 
                             //Bracket
                             case '{':
-                                while (FileLines[++CurrentCommand].Trim()[0] != '#') ;
+                                while (!FileLines[++CurrentCommand].Trim().StartsWith("#")) ;
                                 break;
                             //COMMANDS
                             default:
@@ -543,7 +547,9 @@ namespace sytaza
                                             // Jumps to the first line that equals "label:X" or
                                             // "lbl:X" exactly. Untrimmed lines with extra spaces
                                             // do not match. goto a then runs the label line (a
-                                            // no-op) and advances in the same frame.
+                                            // no-op) and advances in the same frame. A missing
+                                            // label is an error on the jmp line.
+                                            int jmpLine = CurrentCommand;
                                             CurrentCommand = 0;
 
                                             foreach (string nextlabel in FileLines)
@@ -560,13 +566,23 @@ namespace sytaza
                                                 CurrentCommand += 1;
 
                                             }
+                                            if (CurrentCommand >= FileLines.Count)
+                                            {
+                                                CurrentCommand = jmpLine;
+                                                throw new Exception("Label '" + Commands[1] + "' doesn't exists.");
+                                            }
                                             goto a;
                                         }
 
                                     case "skip":
                                         // Moves to the next line and ends the frame without
-                                        // checking HoldFrame or OneFrame.
+                                        // checking HoldFrame or OneFrame; past the last line the
+                                        // script ends.
                                         CurrentCommand++;
+                                        if (CurrentCommand < FileLines.Count)
+                                            return;
+                                        this.enabled = false;
+                                        Destroy(this);
                                         return;
 
                                     case "end":
@@ -671,7 +687,7 @@ namespace sytaza
                                         //Get the parameters
                                         object[] obj = new object[_params.Length];
 
-                                        if (_params.Length > Commands.Length + 1)
+                                        if (_params.Length > Commands.Length - 1)
                                             throw new Exception("Not enought parameters.");
 
                                         for (i = 0; i < _params.Length; i++)
