@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Threading;
 using sytaza;
 using UnityEngine;
 using Xunit;
@@ -15,6 +16,28 @@ public class StartTests
             Assert.True(Directory.Exists(Application.streamingAssetsPath + "/" + dir), dir);
         // The bundle path in globalgamemanagers is no level.
         Assert.Equal(new[] { "WelcomeScene", "TitleScene", "HomeScene", "StreetScene", "SchoolScene", "LoadingScene", "CreditsScene" }, sytaza.sytaza.SceneNames);
+        Assert.Throws<System.NotSupportedException>(() => sytaza.sytaza.AssemblyCSharp["YandereScript"] = null);
+    }
+
+    [Fact]
+    public void TheLevelScanMovesPastEachNameEvenAnEmptyOne()
+    {
+        Game.Start();
+        string data = Application.dataPath + "/globalgamemanagers";
+        byte[] levels = File.ReadAllBytes(data);
+        try
+        {
+            File.WriteAllText(data, "\0Assets/.unity\0Assets/Scenes/ALongLevelName.unity\0A.unity\0");
+            Thread scan = new Thread(sytaza.sytaza.GetScenes) { IsBackground = true };
+            scan.Start();
+            Assert.True(scan.Join(10000));
+            Assert.Equal(new[] { "", "ALongLevelName", "A" }, sytaza.sytaza.SceneNames);
+        }
+        finally
+        {
+            File.WriteAllBytes(data, levels);
+            sytaza.sytaza.GetScenes();
+        }
     }
 
     [Fact]

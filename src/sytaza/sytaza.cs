@@ -43,7 +43,7 @@ namespace sytaza
                 }
                 set
                 {
-                    this[typeName] = value;
+                    throw new NotSupportedException("The types of a loaded module cannot be replaced.");
                 }
             }
         }
@@ -282,9 +282,8 @@ namespace sytaza
                             // The stored name stops before ".unity"; for example
                             // "Assets/Scenes/Main.unity" gives "Main".
                             results.Add(sceneend);
-                            // Moves the search on by the length of the name from the current match
-                            // before the next scan.
-                            fpos = fpos + (uint)sceneend.Length;
+                            // Moves the search on past ".unity" before the next scan.
+                            fpos = togetpos;
                             goto skip_fpos_add;
                         }
                         scpos--;
