@@ -128,6 +128,12 @@ public class RuleTests
         Assert.Same(tagged, detect());
         tagged.tag = "Untagged";
         Assert.Same(other, detect());
+        Assert.True(Generic.Player.Valid);
+
+        // With no character controller there is no player.
+        foreach (CharacterController controller in UnityEngine.Object.FindObjectsOfType<CharacterController>()) controller.gameObject.SetActive(false);
+        Assert.Null(detect());
+        Assert.False(Generic.Player.Valid);
     }
 
     [Fact]
@@ -140,6 +146,10 @@ public class RuleTests
         Assert.Same(students[2], kg_PoseMod2.GetStudent("Student_3").StudentScript);
         Assert.Null(kg_PoseMod2.GetStudent("Nobody"));
         Assert.Null(kg_PoseMod2.GetStudent("99"));
+        YanSim.SetStudentLimit(students.Length + 1);
+        StudentScript[] more = UnityEngine.Object.FindObjectOfType<StudentManagerScript>().Students;
+        Assert.Equal(students.Length + 1, more.Length);
+        Assert.Same(students[2], more[2]);
     }
 
     [Fact]

@@ -20,6 +20,9 @@ public class StuffTests
         Assert.All(parts(), Assert.False);
         Game.Keys("e");
         Assert.All(parts(), Assert.True);
+        // Visible takes the value given, also when it is the one the player already has.
+        YanSim.Yan.Visible = true;
+        Assert.All(parts(), Assert.True);
     }
 
     [Fact]
@@ -73,6 +76,9 @@ public class StuffTests
         Assert.Equal(new[] { "LockerDoor", "Locker", "Locker" }, Engine.Labels.Skip(6).ToArray());
         Game.Keys("r");
         Assert.Equal("Locker", kg_PoseMod2.EditObjectRef.name);
+        object hit;
+        Assert.True(_UnityEngine.Assembly_PhysicsModule.Raycast(cam.position, cam.forward, out hit, float.PositiveInfinity, int.MaxValue));
+        Assert.Equal("LockerDoor", ((RaycastHit)hit).collider.name);
 
         Vector3 start = cam.position;
         Game.Keys("mouse 90 0", "w");

@@ -29,17 +29,18 @@ namespace _UnityEngine
             if (_Type == null)
                 _Type = Self.Self.GetType("UnityEngine.Texture2D");
             // Throws when neither type exists, because _Type is not null-checked.
-            _LoadImage = _Type.GetMethod("LoadImage", new Type[] { typeof(Texture2D), typeof(byte[]) });
+            _LoadImage = _Type.GetMethod("LoadImage", new Type[] { typeof(Texture2D), typeof(byte[]) })
+                ?? _Type.GetMethod("LoadImage", new Type[] { typeof(byte[]) });
         }
 
         /// <summary>
-        /// Returns false when the method was not resolved; the texture is passed both as target and
-        /// first argument so static and instance forms take the same call.
+        /// Returns false when the method was not resolved; the static form takes the texture as its
+        /// first argument, the older instance form only the bytes.
         /// </summary>
         public static bool LoadImage(object tex, byte[] bytes)
         {
             if (_LoadImage != null)
-                return (bool)_LoadImage.Invoke(tex, new object[] { tex, bytes });
+                return (bool)_LoadImage.Invoke(tex, _LoadImage.IsStatic ? new object[] { tex, bytes } : new object[] { bytes });
             return false;
         }
     }

@@ -24,18 +24,22 @@ namespace _UnityEngine
         public static void SetUp(sytaza.sytaza.Loaded_Module self)
         {
             Self = self;
-            _Raycast = Self["Physics"]["Raycast", new Type[] { typeof(UnityEngine.Vector3), typeof(UnityEngine.Vector3), typeof(object), typeof(float), typeof(int) }];
+            _Raycast = Self["Physics"]["Raycast", new Type[] { typeof(UnityEngine.Vector3), typeof(UnityEngine.Vector3), Self["RaycastHit"].Self.MakeByRefType(), typeof(float), typeof(int) }];
         }
 
         /// <summary>
-        /// arg3 is always null on return, since the out value is read from a local, not from the
-        /// invoked argument array.
+        /// arg3 is the boxed hit the engine wrote into the invoked argument array, or null.
         /// </summary>
         public static bool Raycast(UnityEngine.Vector3 arg1, UnityEngine.Vector3 arg2, out object arg3, float arg4, int arg5)
         {
             arg3 = null;
             if (_Raycast != null)
-                return (bool)_Raycast.Invoke(null, new object[] { arg1, arg2, arg3, arg4, arg5 });
+            {
+                object[] args = new object[] { arg1, arg2, arg3, arg4, arg5 };
+                bool hit = (bool)_Raycast.Invoke(null, args);
+                arg3 = args[2];
+                return hit;
+            }
             return false;
         }
 

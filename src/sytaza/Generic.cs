@@ -156,7 +156,7 @@ namespace sytaza
                 gameObject = gameObject;
             }
 
-            public static bool Valid => gameObject == null;
+            public static bool Valid => gameObject != null;
             public static GameObject gameObject
             {
                 get
@@ -167,10 +167,10 @@ namespace sytaza
                     {
                         var cc = UnityEngine.GameObject.FindObjectsOfType<CharacterController>();
                         // A single CharacterController is taken as the player without any name
-                        // check.
+                        // check; with none there is no player.
                         if (cc.Length < 2)
                         {
-                            m_gameObject = cc[0].gameObject;
+                            m_gameObject = cc.Length == 1 ? cc[0].gameObject : null;
                         }
                         else
                         {
@@ -202,7 +202,7 @@ namespace sytaza
                                     }
                             }
                             
-                            m_gameObject = YanSim.Yan._Yans[0];
+                            m_gameObject = YanSim.Yan._Yans.Count > 0 ? YanSim.Yan._Yans[0] : null;
 
                         }
                     }

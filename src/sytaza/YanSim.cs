@@ -41,7 +41,10 @@ namespace sytaza
         public static void SetStudentLimit(int newLimit)
         {
             UnityEngine.Object[] Students = (UnityEngine.Object[])sytaza.GetValue("StudentManagerScript", "Students");
-            Array.Resize<UnityEngine.Object>(ref Students, newLimit);
+            // The new array keeps the element type of the manager's, so it can be written back.
+            UnityEngine.Object[] resized = (UnityEngine.Object[])Array.CreateInstance(Students.GetType().GetElementType(), newLimit);
+            Array.Copy(Students, resized, Math.Min(Students.Length, newLimit));
+            sytaza.SetValue("StudentManagerScript", "Students", resized);
         }
         #endregion
         #region Yan
@@ -153,7 +156,7 @@ namespace sytaza
                 get => renderer.enabled;
                 set
                 {
-                    bool flag = !renderer.enabled;
+                    bool flag = value;
                     renderer.enabled = flag;
                     // Only the hair object at the current Hairstyle index is switched, and the
                     // other hairstyles keep their state.

@@ -252,7 +252,7 @@ namespace sytaza
                 RaycastHit hit;
                 // An int.MaxValue mask sets layers 0 to 30, so the ray hits nearly every layer at
                 // any distance.
-                if (Physics.Raycast(_FreeCamGM.position, _FreeCamGM.TransformDirection(Vector3.forward), out hit,
+                if (_FreeCamGM != null && Physics.Raycast(_FreeCamGM.position, _FreeCamGM.TransformDirection(Vector3.forward), out hit,
                     float.PositiveInfinity, int.MaxValue))
                 {
                     // Each name is read in its own try because hit.rigidbody is null for colliders
@@ -650,7 +650,7 @@ namespace sytaza
         }
         public static object GetPoseModValue(string name, object defaultValue = null)
         {
-            if (PoseModChan != null)
+            if (PoseModChan.Count > 0)
                 return PoseModChan[0].GetField(name).GetValue(PoseModChan);
             return defaultValue;
         }
