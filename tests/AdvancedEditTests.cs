@@ -1,3 +1,4 @@
+using System.IO;
 using sytaza;
 using UnityEngine;
 using Xunit;
@@ -75,6 +76,15 @@ public class AdvancedEditTests
         Assert.Same(Game.Student(1).transform.Find("Hips/Spine").gameObject, kg_PoseMod2.EditObjectRef);
         Game.Pick("Select parent bone");
         Assert.Equal("Hips", Game.Rows[1]);
+        Game.Pick("Select parent bone");
+        // The student is a root object: it stays selected.
+        TextWriter error = System.Console.Error;
+        StringWriter log = new StringWriter();
+        System.Console.SetError(log);
+        Game.Keys("e");
+        System.Console.SetError(error);
+        Assert.Same(Game.Student(1), kg_PoseMod2.EditObjectRef);
+        Assert.Equal("", log.ToString());
     }
 
     [Fact]

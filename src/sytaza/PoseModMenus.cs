@@ -550,9 +550,9 @@ namespace sytaza
                         kg_PoseMod2.ShowMenu("EditChars");
                     });
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-
+                    Debug.LogException(ex);
                 }
             }
             public override void Func3()
@@ -1198,9 +1198,9 @@ namespace sytaza
             }
             public override void Func5()
             {
-                if (kg_PoseMod2.EditObjectRef != null)
+                // An object with no parent stays selected.
+                if (kg_PoseMod2.EditObjectRef != null && kg_PoseMod2.EditObjectRef.transform.parent != null)
                 {
-                    // An object with no parent has a null parent here.
                     kg_PoseMod2.SelectEditObject(kg_PoseMod2.EditObjectRef.transform.parent.gameObject);
                     kg_PoseMod2.ShowMenu("AdvancedEdit");
                 }

@@ -269,9 +269,9 @@ namespace sytaza
             {
 
                 var Field = sytaza.AssemblyCSharp["InputManagerScript"].Field("TappedDown");
-                // The game's input script is used only if its flag happens to be true at the
-                // moment this runs; otherwise the keyboard is used.
-                if ((bool)Field.GetValue(Field))
+                // The game's input script is used when its flag can be read; otherwise the
+                // keyboard is used.
+                if (Field.GetValue(Field) is bool)
                     Pressed_S = Pressed_S_1;
                 else
                     Pressed_S = Pressed_S_2;
@@ -284,7 +284,7 @@ namespace sytaza
             try
             {
                 var Field = sytaza.AssemblyCSharp["InputManagerScript"].Field("TappedUp");
-                if ((bool)Field.GetValue(Field))
+                if (Field.GetValue(Field) is bool)
                     Pressed_W = Pressed_W_1;
                 else
                     Pressed_W = Pressed_W_2;
