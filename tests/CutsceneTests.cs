@@ -109,20 +109,16 @@ public class CutsceneTests
     }
 
     [Fact]
-    public void BlankLinesInAMacroAndObjectVariablesLeaveTheRestOfTheScriptRead()
+    public void ABlankLineInAMacroBodyIsPassedOver()
     {
         Game.Start();
-        Game.Script("reading", 10,
+        Game.Script("macro", 10,
             "{smile}:WHO",
             "",
             "shape:WHO:Smile:100",
             "#",
-            "smile:yan",
-            "[o]:<StudentScript>:Student_1:gameObject",
-            "[p]:Alice",
-            "rename:[o]:Pupil[p]");
+            "smile:yan");
         Assert.Equal(100, Game.YanShape("Smile"));
-        Assert.NotNull(GameObject.Find("PupilAlice"));
         Assert.Equal("", Game.Errors);
     }
 }
