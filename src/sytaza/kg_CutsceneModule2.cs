@@ -581,9 +581,7 @@ namespace sytaza
                                         CurrentCommand++;
                                         if (CurrentCommand < FileLines.Count)
                                             return;
-                                        this.enabled = false;
-                                        Destroy(this);
-                                        return;
+                                        goto case "end";
 
                                     case "end":
                                         // Destroying this component stops the cutscene. The
