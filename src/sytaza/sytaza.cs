@@ -243,9 +243,7 @@ namespace sytaza
             }
 
             var bytes = File.ReadAllBytes(which);
-            List<char> forscan = new List<char>();
-            forscan.AddRange(".unity".ToCharArray());
-            var scanFor = forscan.ToArray();
+            char[] scanFor = ".unity".ToCharArray();
             uint fpos = 0;
             while (true)
             {
@@ -253,9 +251,8 @@ namespace sytaza
                 if (fpos == uint.MaxValue) break;
                 uint scenebegin;
                 {
-                    // 6 is the length of ".unity"; a '3' right after it marks a match that is
-                    // skipped.
-                    uint togetpos = fpos + 6;
+                    // A '3' right after ".unity" marks a match that is skipped.
+                    uint togetpos = fpos + (uint)scanFor.Length;
                     if (bytes[togetpos] == (byte)'3')
                     {
                         fpos = togetpos; // i dont know what this is, but you can find it inside the scene packs, and it just confuses everything.. sooo
@@ -436,22 +433,20 @@ namespace sytaza
         /// </summary>
         public static uint ScanBinStr(this byte[] bytes, char[] text, uint startIndex = 0)
         {
-            char[] IWannaUseChar = text;
             uint FileLength = (uint)bytes.LongLength;
-            int levelFind = IWannaUseChar.Length;
             uint fpos = 0;
             for (uint s = startIndex; s < FileLength; s++)
             {
-                if (bytes[s] == IWannaUseChar[0])
+                if (bytes[s] == text[0])
                 {
-                    for (uint i = 0; i < levelFind; i++)
+                    for (uint i = 0; i < text.Length; i++)
                     {
                         fpos = s + i;
                         // If a partial match runs off the end of the data, the search ends there
                         // with no match.
                         if (fpos >= FileLength)
                             return uint.MaxValue;
-                        if (bytes[fpos] != IWannaUseChar[i])
+                        if (bytes[fpos] != text[i])
                             goto bad_equation;
                     }
                     return s;
@@ -508,7 +503,7 @@ namespace sytaza
         }
         public static PropertyInfo GetProperty(this Component script, string name)
         {
-            return script.GetType().GetProperty(name, BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance | BindingFlags.Public); ;
+            return script.GetType().GetProperty(name, BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance | BindingFlags.Public);
         }
         public static FieldInfo GetField(this Component script, string name)
         {
