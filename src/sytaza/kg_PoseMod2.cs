@@ -95,16 +95,14 @@ namespace sytaza
             // Loads one plugin library and registers its types from the first loaded module by
             // name. Any failure is appended to "Failed loading.txt" and swallowed, so one bad
             // library does not stop the others from loading.
-            Action<string> loadthisass = fileName =>
+            Action<string> loadPlugin = fileName =>
             {
                 try
                 {
-                Assembly ass = System.Reflection.Assembly.LoadFile(Path.GetFullPath(fileName));
-                if (ass != null)
+                Assembly assembly = System.Reflection.Assembly.LoadFile(Path.GetFullPath(fileName));
+                if (assembly != null)
                 {
-                    Module[] mods = ass.GetLoadedModules();
-                    Module mod = mods[0];
-                    Type[] types = mod.GetTypes();
+                    Type[] types = assembly.GetLoadedModules()[0].GetTypes();
                     for (int t = 0; t < types.Length; t++)
                     {
                         switch (types[t].Name)
@@ -124,7 +122,7 @@ namespace sytaza
                                         // equal the plugin's ThisGameName exactly.
                                         string[] splits = Application.dataPath.Replace("\\", "/").Split('/');
                                         string str = splits[splits.Length - 1];
-                                        if ((str.Contains("_Data")))
+                                        if (str.Contains("_Data"))
                                         {
                                             str = str.Replace("_Data", "");
                                             string thatGameStr = (string)method.Invoke(null, null);
@@ -161,14 +159,14 @@ namespace sytaza
             // list.
             if (File.Exists("kg_PoseMod.dll"))
             {
-                loadthisass("kg_PoseMod.dll");
+                loadPlugin("kg_PoseMod.dll");
             }
             // "." is the process working directory, not the game data folder.
             string[] pm_loads = Directory.GetFiles(@".", @"pm_*.dll");
             for(int i = 0; i < pm_loads.Length; i++)
             {
                 string f = Path.GetFileName(pm_loads[i]);
-                loadthisass(f);
+                loadPlugin(f);
 			}
             // Fired only after every library is loaded, so each registered chan receives it.
             CallPoseModEvent("OnGameStart");
@@ -330,18 +328,18 @@ namespace sytaza
         /// </summary>
         public static T ReadSetting<T>(string settingName)
         {
-            string filex = Dir_PoseMod + "Settings.txt";
-            if (File.Exists(filex))
+            string settingsFile = Dir_PoseMod + "Settings.txt";
+            if (File.Exists(settingsFile))
             {
-                string[] lines = File.ReadAllLines(filex);
+                string[] lines = File.ReadAllLines(settingsFile);
                 object retVal = null;
                 // Any stops at the first match, so later duplicates of a setting are ignored.
                 lines.Any(arg1 => {
-                    string[] datax = arg1.Split(':');
-                    if (datax[0].Trim().ToLower() == settingName)
+                    string[] parts = arg1.Split(':');
+                    if (parts[0].Trim().ToLower() == settingName)
                     {
                         // Only the text up to the next ':' is used, and it is not trimmed.
-                        retVal = datax[1];
+                        retVal = parts[1];
                         return true;
                     }
                     return false;
@@ -364,7 +362,7 @@ namespace sytaza
             {
                 // When the file is missing, defaults are written and read back once. The recursion
                 // ends because the file now exists.
-                File.WriteAllLines(filex, new string[]{
+                File.WriteAllLines(settingsFile, new string[]{
                     "BackgroundImage:",
                     "PointerImage:PoseMod/Pointer.png",
                     "MenuColor:1,.75,1,1",
@@ -376,7 +374,7 @@ namespace sytaza
             {
                 return default(T);
             }
-            if (File.Exists(filex))return ReadSetting<T>(settingName);
+            if (File.Exists(settingsFile))return ReadSetting<T>(settingName);
             return default(T);
         }
 
@@ -509,7 +507,6 @@ namespace sytaza
             Pointer.transform.localPosition = new Vector3(-80, LabelPositions[0], 0);
             PoseModMenu.Pointer = Pointer.transform;
             Pointer.sprite = ReadSprite("pointerimage");
-            PoseModMenu.Pointer = Pointer.transform;
             // The menu is deactivated here so that OpenMenu below activates it and shows the main
             // menu.
             NewMenuRoot.SetActive(false);
@@ -555,8 +552,7 @@ namespace sytaza
         public static void ShowMenu(string menu)
         {
             PoseModMenu.MenuID = menu;
-            string fixMenu = PoseModMenu.MenuID;
-            switch (fixMenu)
+            switch (menu)
             {
                 case "Close":
                     CloseMenu();
@@ -564,7 +560,7 @@ namespace sytaza
                 case "None":
                     return;
             }
-            PoseModMenu.CurrentMenu = GetMenu(fixMenu);
+            PoseModMenu.CurrentMenu = GetMenu(menu);
             for (int i = 0; i < LabelCount; i++)
             {
                 Labels[i].text = PoseModMenu.CurrentMenu.Labels[i];
@@ -632,9 +628,7 @@ namespace sytaza
 
             if (File.Exists(fullpath))
             {
-#pragma warning disable CS0618 // Type or member is obsolete
                 kg_CutsceneModule2 cm;
-#pragma warning restore CS0618 // Type or member is obsolete
                 // With keep, the module is attached to Self. Otherwise it gets its own new object.
                 if (keep)
                 {
@@ -762,14 +756,10 @@ namespace sytaza
                         // sytaza.AllOf returns.
                         case '>':
                             theValue = theValue.Remove(0, 1);
-                            Type tpee = Type.GetType(theValue);
-                            if (tpee == null)
-                            {
-                                Component[] types = sytaza.AllOf(theValue);
-                                Component tp = types[0];
-                                tpee = tp.GetType();
-                            }
-                            obj = FindObjectOfType(tpee) is Component found ? found.gameObject : null;
+                            Type componentType = Type.GetType(theValue);
+                            if (componentType == null)
+                                componentType = sytaza.AllOf(theValue)[0].GetType();
+                            obj = FindObjectOfType(componentType) is Component found ? found.gameObject : null;
                             break;
                         default:
                             obj = GameObject.Find(theValue);
@@ -784,17 +774,17 @@ namespace sytaza
                     return obj;
                 case "YANSIM.YAN_STUDENT":
                 case "YAN_STUDENT":
-                    Yan_Student senpais = GetStudent(theValue);
-                    if (senpais != null)
-                        return senpais;
+                    Yan_Student student = GetStudent(theValue);
+                    if (student != null)
+                        return student;
                     else
                         throw new Exception("Student \"" + theValue + "\" not found!");
                 case "STUDENTSCRIPT":
-                    Yan_Student senpaiStudent = GetStudent(theValue);
-                    MonoBehaviour senpis = senpaiStudent != null ? senpaiStudent.StudentScript : null;
-                    if (senpis == null)
+                    Yan_Student scriptStudent = GetStudent(theValue);
+                    MonoBehaviour studentScript = scriptStudent != null ? scriptStudent.StudentScript : null;
+                    if (studentScript == null)
                         throw new Exception("Student \"" + theValue + "\" not found!");
-                    return senpis;
+                    return studentScript;
             }
             return theValue;
         }
@@ -954,11 +944,9 @@ namespace sytaza
         public static void LoadPose(string fileName, GameObject obj)
         {
             string[] all = File.ReadAllLines(Dir_PoseMod + "Poses/" + fileName + ".txt");
-            Transform[] components = obj.GetComponentsInChildren<Transform>(true);
-            int count = components.Length;
-            string[] thesePlz;
+            string[] fields;
             Transform chara = obj.transform;
-            Transform theOneTransform;
+            Transform found;
             for (int i = 0; i < all.Length; i++)
             {
                 // Blank lines are skipped, including the empty first line that SavePose writes.
@@ -966,16 +954,16 @@ namespace sytaza
                 {
                     continue;
                 }
-                thesePlz = all[i].Split(':');
+                fields = all[i].Split(':');
                 // The path is looked up relative to obj. Transforms that are not found are skipped
                 // silently.
-                theOneTransform = chara.Find(thesePlz[0]);
-                if (theOneTransform != null)
+                found = chara.Find(fields[0]);
+                if (found != null)
                 {
                     // Each line needs all four ':'-separated fields.
-                    theOneTransform.localPosition = thesePlz[1].ToVector3();
-                    theOneTransform.localEulerAngles = thesePlz[2].ToVector3();
-                    theOneTransform.localScale = thesePlz[3].ToVector3();
+                    found.localPosition = fields[1].ToVector3();
+                    found.localEulerAngles = fields[2].ToVector3();
+                    found.localScale = fields[3].ToVector3();
                 }
             }
         }
