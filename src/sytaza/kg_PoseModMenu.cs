@@ -175,7 +175,7 @@ namespace sytaza
             _TimesMoved++;
             // If every row is empty the recursion would never stop; after more than 10 steps the
             // "Crash" menu is shown instead.
-            if(_TimesMoved > 10)
+            if(_TimesMoved > kg_PoseMod2.LabelCount)
             {
                 kg_PoseMod2.ShowMenu("Crash");
                 return;
@@ -196,7 +196,7 @@ namespace sytaza
         public void GoOneDown()
         {
             _TimesMoved++;
-            if(_TimesMoved > 10)
+            if(_TimesMoved > kg_PoseMod2.LabelCount)
             {
                 kg_PoseMod2.ShowMenu("Crash");
                 return;
@@ -258,11 +258,11 @@ namespace sytaza
                 // This call only checks that the button name is known to the input manager; if any
                 // step throws, the E key is used instead.
                 Input.GetButtonDown(XboxA);
-                Pressed_E = Pressed_E_1;
+                Pressed_E = Pressed_E_Game;
             }
             catch
             {
-                Pressed_E = Pressed_E_2;
+                Pressed_E = Pressed_E_Keyboard;
             }
 
             try
@@ -272,36 +272,36 @@ namespace sytaza
                 // The game's input script is used when its flag can be read; otherwise the
                 // keyboard is used.
                 if (Field.GetValue(Field) is bool)
-                    Pressed_S = Pressed_S_1;
+                    Pressed_S = Pressed_S_Game;
                 else
-                    Pressed_S = Pressed_S_2;
+                    Pressed_S = Pressed_S_Keyboard;
             }
             catch
             {
-                Pressed_S = Pressed_S_2;
+                Pressed_S = Pressed_S_Keyboard;
             }
 
             try
             {
                 var Field = sytaza.AssemblyCSharp["InputManagerScript"].Field("TappedUp");
                 if (Field.GetValue(Field) is bool)
-                    Pressed_W = Pressed_W_1;
+                    Pressed_W = Pressed_W_Game;
                 else
-                    Pressed_W = Pressed_W_2;
+                    Pressed_W = Pressed_W_Keyboard;
             }
             catch
             {
-                Pressed_W = Pressed_W_2;
+                Pressed_W = Pressed_W_Keyboard;
             }
         }
-        static bool Pressed_E_1() { return Input.GetButtonDown(XboxA); }
-        static bool Pressed_E_2() { return Input.GetKeyUp(KeyCode.E); }
+        static bool Pressed_E_Game() { return Input.GetButtonDown(XboxA); }
+        static bool Pressed_E_Keyboard() { return Input.GetKeyUp(KeyCode.E); }
         /// <summary>
         /// The field is looked up again by reflection on every call, that is on every frame.
         /// </summary>
-        static bool Pressed_S_1() { var Field = sytaza.AssemblyCSharp["InputManagerScript"].Field("TappedDown"); return (bool)Field.GetValue(Field); }
-        static bool Pressed_S_2() { return Input.GetKeyUp(KeyCode.S) || Input.GetKeyUp(KeyCode.DownArrow); }
-        static bool Pressed_W_1() { var Field = sytaza.AssemblyCSharp["InputManagerScript"].Field("TappedUp"); return (bool)Field.GetValue(Field); }
-        static bool Pressed_W_2() { return Input.GetKeyUp(KeyCode.W) || Input.GetKeyUp(KeyCode.UpArrow); }
+        static bool Pressed_S_Game() { var Field = sytaza.AssemblyCSharp["InputManagerScript"].Field("TappedDown"); return (bool)Field.GetValue(Field); }
+        static bool Pressed_S_Keyboard() { return Input.GetKeyUp(KeyCode.S) || Input.GetKeyUp(KeyCode.DownArrow); }
+        static bool Pressed_W_Game() { var Field = sytaza.AssemblyCSharp["InputManagerScript"].Field("TappedUp"); return (bool)Field.GetValue(Field); }
+        static bool Pressed_W_Keyboard() { return Input.GetKeyUp(KeyCode.W) || Input.GetKeyUp(KeyCode.UpArrow); }
     }
 }

@@ -1,10 +1,3 @@
-using _UnityEngine;
-using sytaza;
-using static sytaza.Generic;
-using System.Net.Sockets;
-using System.Runtime.CompilerServices;
-using System.Timers;
-
 namespace sytaza
 {
     /// <summary>
@@ -17,7 +10,7 @@ namespace sytaza
         /// <summary>
         /// Ten slots, one more than each column of nine actions.
         /// </summary>
-        public string[] Labels = new string[10];
+        public string[] Labels = new string[kg_PoseMod2.LabelCount];
 
         /// <summary>
         /// Each action defaults to doing nothing, so a menu overrides only the ones it uses.
