@@ -35,7 +35,7 @@ namespace _UnityEngine
             /// </summary>
             public _Canvas(UnityEngine.Component thisObj)
             {
-                ThisObj = (UnityEngine.Behaviour)((object)thisObj);
+                ThisObj = (UnityEngine.Behaviour)thisObj;
             }
 
             /// <summary>

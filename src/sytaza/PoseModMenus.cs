@@ -778,9 +778,9 @@ namespace sytaza
             {
                 // Lists only *.txt files in the Poses folder and shows names without folder or
                 // extension; LoadPose is given that bare name.
-                var ff = Directory.GetFiles(kg_PoseMod2.Dir_PoseMod + "/Poses/", "*.txt");
-                for (int i = 0; i < ff.Length; i++) ff[i] = Path.GetFileNameWithoutExtension(ff[i]);
-                kg_PoseMod2.ShowList(ff, (index, text) => {
+                var poses = Directory.GetFiles(kg_PoseMod2.Dir_PoseMod + "/Poses/", "*.txt");
+                for (int i = 0; i < poses.Length; i++) poses[i] = Path.GetFileNameWithoutExtension(poses[i]);
+                kg_PoseMod2.ShowList(poses, (index, text) => {
                     kg_PoseMod2.LoadPose(text, kg_PoseMod2.EditCharacter);
                 });
             }
@@ -1081,7 +1081,7 @@ namespace sytaza
             public static void RefreshLabels()
             {
                 // Shows the enabled state of Yan's renderer, or "Not present" when it has none.
-                if (Yan.renderer != null) kg_PoseMod2.Labels[0].text = "Show Yandere Chan: " + ((Renderer)Yan.renderer).enabled;
+                if (Yan.renderer != null) kg_PoseMod2.Labels[0].text = "Show Yandere Chan: " + Yan.renderer.enabled;
                 else kg_PoseMod2.Labels[0].text = "Show Yandere Chan: Not present";
                 kg_PoseMod2.Labels[1].text = "";
                 kg_PoseMod2.Labels[2].text = "Noclip: " + kg_PoseMod2.Noclip;

@@ -156,16 +156,15 @@ namespace sytaza
                 get => renderer.enabled;
                 set
                 {
-                    bool flag = value;
-                    renderer.enabled = flag;
+                    renderer.enabled = value;
                     // Only the hair object at the current Hairstyle index is switched, and the
                     // other hairstyles keep their state.
-                    Hairstyles[Hairstyle].SetActive(flag);
-                    LeftEye.gameObject.SetActive(flag);
-                    RightEye.gameObject.SetActive(flag);
-                    Get<Camera>("HeartCamera").enabled = flag;
-                    Get<GameObject>("Barcode").GetComponent<Renderer>().enabled = flag;
-                    ((SkinnedMeshRenderer)sytaza.GetFieldValue(Get<MonoBehaviour>("PantyAttacher"), "newRenderer")).enabled = flag;
+                    Hairstyles[Hairstyle].SetActive(value);
+                    LeftEye.gameObject.SetActive(value);
+                    RightEye.gameObject.SetActive(value);
+                    Get<Camera>("HeartCamera").enabled = value;
+                    Get<GameObject>("Barcode").GetComponent<Renderer>().enabled = value;
+                    ((SkinnedMeshRenderer)sytaza.GetFieldValue(Get<MonoBehaviour>("PantyAttacher"), "newRenderer")).enabled = value;
                 }
             }
         }
@@ -183,7 +182,7 @@ namespace sytaza
             /// Finds the component by its type name; an object without one leaves StudentScript
             /// null.
             /// </summary>
-            public Yan_Student(GameObject student) { StudentScript = (MonoBehaviour)(object)student.GetComponent("StudentScript"); }
+            public Yan_Student(GameObject student) { StudentScript = (MonoBehaviour)student.GetComponent("StudentScript"); }
 
             public GameObject gameObject => StudentScript.gameObject;
             public Transform transform => StudentScript.transform;
@@ -404,7 +403,7 @@ namespace sytaza
             {
                 var al = sytaza.AllOf("StudentScript");
                 Yan_Student[] arr = new Yan_Student[al.Length];
-                for (var i = 0; i < al.Length; i++) arr[i]=new Yan_Student((MonoBehaviour)(al[i]));
+                for (var i = 0; i < al.Length; i++) arr[i]=new Yan_Student((MonoBehaviour)al[i]);
                 return arr;
             }
         }
@@ -420,7 +419,7 @@ namespace sytaza
 
             public Yan_Prompt(GameObject obj)
             {
-                TheScript = (MonoBehaviour)(object)obj.GetComponent("PromptScript");
+                TheScript = (MonoBehaviour)obj.GetComponent("PromptScript");
             }
 
             /// <summary>

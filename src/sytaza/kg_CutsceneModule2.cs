@@ -431,8 +431,7 @@ namespace sytaza
                                                     }
                                                     break;
                                                 case "INVOKE":
-                                                    UnityEngine.MonoBehaviour _x = (UnityEngine.MonoBehaviour)gObjComponent;
-                                                    _x.Invoke(this.Commands[3], 0f);
+                                                    ((UnityEngine.MonoBehaviour)gObjComponent).Invoke(this.Commands[3], 0f);
                                                     break;
 
                                                 case "SENDMESSAGE":
@@ -492,9 +491,8 @@ namespace sytaza
                                             if (cmd[0] == '<') //array
                                             {
                                                 string[] arr_command = cmd.Split('>');
-                                                string ele;
-                                                arr_command[0] = ele = arr_command[0].Remove(0, 1);
-                                                int arrayElement = sytaza.ToInt(ele);
+                                                arr_command[0] = arr_command[0].Remove(0, 1);
+                                                int arrayElement = sytaza.ToInt(arr_command[0]);
                                                 // For "<3>list", cmd.Remove(0, 2 + 1) drops "<3>" to
                                                 // leave "list", and element 3 is stored.
                                                 Vars[_command] = ((IList)sytaza.GetFieldOrPropertyValue(gObjComponent, cmd.Remove(0, 2 + arr_command[0].Length)))[arrayElement];
@@ -879,8 +877,7 @@ namespace sytaza
                         obj[i] = kg_PoseMod2.ProcessParam(_params2[i].ParameterType.Name, par, objParent);
                     }
                 }
-                object retVal = method.Invoke(_obj, obj);
-                return (bool)retVal;
+                return (bool)method.Invoke(_obj, obj);
             }
             else
             {
