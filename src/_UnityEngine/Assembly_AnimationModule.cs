@@ -32,12 +32,12 @@ namespace _UnityEngine
         /// </summary>
         public static UnityEngine.Component _GetAnimationComponent(this UnityEngine.GameObject obj)
         {
-            UnityEngine.Component tmp = obj.GetComponentInChildren(_Animation.TheType);
-            if (tmp != null)
-                return tmp;
-            tmp = obj.GetComponent("Animation");
-            if (tmp != null)
-                return tmp;
+            UnityEngine.Component component = obj.GetComponentInChildren(_Animation.TheType);
+            if (component != null)
+                return component;
+            component = obj.GetComponent("Animation");
+            if (component != null)
+                return component;
             return null;
         }
 
@@ -47,9 +47,9 @@ namespace _UnityEngine
         /// </summary>
         public static _Animation GetAnimation(this UnityEngine.GameObject obj)
         {
-            UnityEngine.Component tmp = obj._GetAnimationComponent();
-            if (tmp != null)
-                return new _Animation(tmp);
+            UnityEngine.Component component = obj._GetAnimationComponent();
+            if (component != null)
+                return new _Animation(component);
             return null;
         }
 

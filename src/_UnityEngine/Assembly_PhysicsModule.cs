@@ -28,16 +28,16 @@ namespace _UnityEngine
         }
 
         /// <summary>
-        /// arg3 is the boxed hit the engine wrote into the invoked argument array, or null.
+        /// hitInfo is the boxed hit the engine wrote into the invoked argument array, or null.
         /// </summary>
-        public static bool Raycast(UnityEngine.Vector3 arg1, UnityEngine.Vector3 arg2, out object arg3, float arg4, int arg5)
+        public static bool Raycast(UnityEngine.Vector3 origin, UnityEngine.Vector3 direction, out object hitInfo, float maxDistance, int layerMask)
         {
-            arg3 = null;
+            hitInfo = null;
             if (_Raycast != null)
             {
-                object[] args = new object[] { arg1, arg2, arg3, arg4, arg5 };
+                object[] args = new object[] { origin, direction, hitInfo, maxDistance, layerMask };
                 bool hit = (bool)_Raycast.Invoke(null, args);
-                arg3 = args[2];
+                hitInfo = args[2];
                 return hit;
             }
             return false;

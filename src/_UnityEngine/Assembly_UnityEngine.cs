@@ -199,11 +199,11 @@ namespace _UnityEngine
             /// </summary>
             public static void _EventSceneLoaded_Old()
             {
-                string tmp = UnityEngine.Application.loadedLevelName;
+                string levelName = UnityEngine.Application.loadedLevelName;
 
-                if (_lastLoadedLevel != tmp)
+                if (_lastLoadedLevel != levelName)
                 {
-                    _lastLoadedLevel = tmp;
+                    _lastLoadedLevel = levelName;
                     _OnSceneLoadedEvent(_lastLoadedLevel);
                 }
             }
