@@ -118,8 +118,8 @@ namespace sytaza
             var student = kg_PoseMod2.GetStudent(person);
             if (student == null)
             {
-                string a1 = person.ToLower();
-                if (a1 == "yanderechan" || a1 == "yan")
+                string lowerName = person.ToLower();
+                if (lowerName == "yanderechan" || lowerName == "yan")
                 {
                     YanSim.Yan.SetShape(index, value);
                 }
@@ -188,10 +188,10 @@ namespace sytaza
                             {
                                 // When no object has that name, the Player tag is preferred, then
                                 // the first enabled CharacterController.
-                                var go1 = GameObject.FindGameObjectWithTag("Player");
-                                if (go1 != null)
+                                var tagged = GameObject.FindGameObjectWithTag("Player");
+                                if (tagged != null)
                                 {
-                                    m_gameObject = go1;
+                                    m_gameObject = tagged;
                                     return m_gameObject;
                                 }
 

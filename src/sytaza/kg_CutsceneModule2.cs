@@ -632,7 +632,7 @@ namespace sytaza
                                         int i = 0;
                                         int y = 0;
                                         var _params = default(ParameterInfo[]);
-                                        var _pCall = new Func<System.Type, MethodInfo>((Type type) =>
+                                        var findCommand = new Func<System.Type, MethodInfo>((Type type) =>
                                         {
                                             // "a.b" in the script maps to a method named "a__b".
                                             string methodName = _command.Replace(".", "__");
@@ -662,7 +662,7 @@ namespace sytaza
                                         //Get the command
                                         for (y = 0; y < kg_PoseMod2.PoseModCommands.Count; y++)
                                         {
-                                            MethodInfo method = _pCall(kg_PoseMod2.PoseModCommands[y]);
+                                            MethodInfo method = findCommand(kg_PoseMod2.PoseModCommands[y]);
 
                                             if (method != null)
                                             {
